@@ -1,0 +1,88 @@
+using UnityEngine;
+using System.Collections.Generic;
+using Game;
+
+
+public partial class Board : MonoBehaviour
+{
+	// Singleton
+	public static Board instance;
+
+	// Block Prefab
+	public GameObject blockPrefabForBounds;
+
+	// Bounds of the board
+	public BoxCollider2D boardCollider;
+
+	/// <summary>
+	/// World position for each cell, set at start and used to spawn tiles in row 0.
+	/// </summary>
+	public Vector3[,] blockPositions;
+
+	// Board matrix (Lines + 1, Columns)
+	public GameObject [,] board;
+	
+	// Initial Position for block instantiation 
+	public Vector3 initialPosition;
+	
+	// Rows and columns of the board
+	public int rows;
+	public int cols;
+	
+	// Board medium size
+	public float width;
+	public float height;
+	public float left;
+	public float right;
+	public float top;
+	public float bottom;
+
+	public float blockWidth;
+	public float blockHeight;
+	
+	// Game size
+	public float gameWidth;
+	public float gameHeight;
+
+	// Block size
+	public float blockSize;
+
+	// Number of columns(?)
+	public int columns;
+	
+	// Number of lines
+	public int lines;
+
+	// Number of blocks in the highest line(?)
+	public int blocksOnTop;
+
+	// Array of all possible sortables sprites
+	public List<string> sortable;
+
+	/// <summary>
+	/// The shuffle below works on sortable only.
+	/// </summary>
+	public List<string> allSortable;
+
+	int sortTries = 0;
+
+	public List<string> allStageBlockTypes;
+
+	public bool lastSort = false;
+
+	/// <summary>
+	/// Shuffle the sortable array.
+	/// </summary>
+	private void Shuffle() {
+		// Fisher-Yates shuffle. The upper bound of Random.Range with integers is exclusive, so
+		// every position, j included, can be picked.
+		for (int j = 0; j < sortable.Count; j ++) {
+			int rand = Random.Range(j, sortable.Count); 
+			
+			string t = sortable[rand];
+			
+			sortable[rand] = sortable[j];
+			sortable[j] = t;
+		}
+	}
+}
