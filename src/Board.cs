@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Game;
 
 
 public partial class Board : MonoBehaviour
@@ -84,5 +83,20 @@ public partial class Board : MonoBehaviour
 			sortable[rand] = sortable[j];
 			sortable[j] = t;
 		}
+	}
+
+	/// <summary>
+	/// The stage ingredient the board now holds fewest of.
+	/// </summary>
+	public string GetScarceIngredient() {
+		throw new System.NotImplementedException();
+	}
+
+	/// <summary>
+	/// Sets each matched block's converging centre and makes the clear effect of the run's
+	/// ingredient, which flies to that ingredient's slot on the recipe bar.
+	/// </summary>
+	public void FillClearEffect(List<GameObject> matches, Vector2 min, Vector2 max, ref Rect center, GameObject convergingPoint = null) {
+		throw new System.NotImplementedException();
 	}
 }

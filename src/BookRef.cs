@@ -3,10 +3,10 @@ using UnityEngine.UI;
 
 public class BookRef : MonoBehaviour {
 
-	public RecipeBookManager bookManager;
+	public RecipeBookStageSelect bookManager;
 	public Image bookImage;
 	public int id;
 	public void Select () {
-		bookManager.ChooseBook (id);
+		bookManager.ChangeCurrentBook (id);
 	}
 }

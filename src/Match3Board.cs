@@ -1054,7 +1054,7 @@ public class Match3Board : Board
 	void Update()
 	{
 		// If state playing
-		if ((int)GameManager.instance.state == (int)GameState.Playing) 
+		if ((int)GameManager.instance.state == (int)GameManager.State.RUNNING) 
 		{
 			CheckForNewBlocks();
 			CheckBoardForMatches(board);

@@ -412,7 +412,7 @@ public class Orders : MonoBehaviour {
         // The new step is shown before the block types are rebuilt and the board is re-sorted.
         CreateNewReceipt(currentDish);
         RebuildLevelBlocks();
-        Board.instance.ReSortBoard();
+        Match3Board.instanceSon.ReSortBoard();
     }
 
     /// <summary>

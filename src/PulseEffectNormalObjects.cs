@@ -17,7 +17,7 @@ public class PulseEffectNormalObjects : MonoBehaviour {
 
     // Update is called once per frame
     void Update() {
-        if (GameManager.instance.state == GameBaseState.PLAYING_GAME) {
+        if (GameManager.instance.state == GameManager.State.RUNNING) {
             currentScaleTime += Time.deltaTime;
             // The direction flips every scaleTime seconds, and scaleTime must be above zero. At
             // 0.5, one grow-and-shrink cycle lasts 1 s.

@@ -111,7 +111,7 @@ public class TutorialController : MonoBehaviour
 				hasActiveTutorial = true;
 			}
 
-            else if(LevelManager.StageNumber == 19 && !screenHasBeenTriggered[8] && GameManager.instance.state == GameManager.kStateMacth3)
+            else if(LevelManager.StageNumber == 19 && !screenHasBeenTriggered[8] && GameManager.instance.state == GameManager.State.RUNNING)
             {
                 hasActiveTutorial = true;
                 currentTutorial = Instantiate(tutorialScreens[8]);
@@ -157,7 +157,7 @@ public class TutorialController : MonoBehaviour
 
             else if(LevelManager.StageNumber == 31)
             {
-                if (!screenHasBeenTriggered[13] && GameManager.instance.state == GameManager.kStateMacth3)
+                if (!screenHasBeenTriggered[13] && GameManager.instance.state == GameManager.State.RUNNING)
                 {
                     hasActiveTutorial = true;
                     currentTutorial = Instantiate(tutorialScreens[13]);
