@@ -69,7 +69,7 @@ namespace Host
 			}
 			catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException)
 			{
-				output.WriteLine("error: " + e.Message + "; " + Usage);
+				output.WriteLine("error: " + e.Message);
 			}
 		}
 
