@@ -16,6 +16,7 @@ namespace Host
 		public static int Main(string[] args)
 		{
 			Start(args.Length > 0 ? args[0] : "Ads");
+			Console.WriteLine("score server: " + Environment.GetEnvironmentVariable("GAME_SERVER_URL"));
 			Console.WriteLine(Usage);
 			string line;
 			while ((line = Console.ReadLine()) != null)
@@ -26,10 +27,20 @@ namespace Host
 			return 0;
 		}
 
-		/// <summary>Resets the engine and loads the first scene.</summary>
+		static ScoreServer server;
+
+		/// <summary>Resets the engine, starts the score server stand-in unless GAME_SERVER_URL names
+		/// another server, and loads the first scene.</summary>
 		public static void Start(string firstScene)
 		{
 			Engine.Reset();
+			string url = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+			if (string.IsNullOrEmpty(url) || (server != null && url == server.Url))
+			{
+				if (server != null) server.Dispose();
+				server = new ScoreServer(Application.persistentDataPath);
+				Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+			}
 			Engine.SceneBuilder = Scenes.Build;
 			Engine.SwitchScene(firstScene);
 		}

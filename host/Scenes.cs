@@ -76,6 +76,52 @@ namespace Host
 			return true;
 		}
 
+		/// <summary>A sprite shown by a SpriteRenderer, with blank art of that size.</summary>
+		public static SpriteRenderer Art(GameObject go, string sprite, float width, float height)
+		{
+			SpriteRenderer r = go.AddComponent<SpriteRenderer>();
+			r.sprite = new Sprite(sprite) { size = new Vector2(width, height) };
+			return r;
+		}
+
+		static SpriteButton.Sprites.SpriteConfig Config(string sprite)
+		{
+			return new SpriteButton.Sprites.SpriteConfig { sprite = sprite == null ? null : new Sprite(sprite) };
+		}
+
+		/// <summary>A button whose click sends message to target.</summary>
+		public static GameObject Button(string name, Transform parent, float x, float y, string sprite, GameObject target, string message)
+		{
+			GameObject go = Obj(name, parent, x, y, -1);
+			Art(go, sprite, 160, 70);
+			go.AddComponent<BoxCollider>();
+			return Clickable(go, sprite, target, message);
+		}
+
+		/// <summary>Makes an object with art and a collider send message to target when clicked.</summary>
+		static GameObject Clickable(GameObject go, string sprite, GameObject target, string message)
+		{
+			go.AddComponent<AudioSource>();
+			SpriteButton button = go.AddComponent<SpriteButton>();
+			button.sprites = new SpriteButton.Sprites { up = Config(null), down = Config(sprite + "_down"), hover = Config(null), disabled = Config(null) };
+			button.animations = new SpriteButton.AnimationElements { onClick = SpriteButton.AnimationStyle.PUNCH };
+			button.onClick = new SpriteButton.ButtonEvent
+			{
+				target = target, message = message, sound = new AudioClip("click", 0.3f),
+				sendParams = new List<SpriteButton.ButtonEvent.ButtonEventParam>(),
+			};
+			return go;
+		}
+
+		static GameObject Popup(string name, Transform parent, float z, string sprite, float width, float height)
+		{
+			GameObject go = Obj(name, parent, 0, 0, z);
+			Art(go, sprite, width, height);
+			go.AddComponent<BoxCollider>();
+			go.SetActive(false);
+			return go;
+		}
+
 		static bool Lobby()
 		{
 			Camera();
@@ -88,6 +134,46 @@ namespace Host
 			GameObject logo = Obj("Logo", null, 0, 300);
 			Sprite(logo, Collection("lobby", 400, 200, "logo"), "logo");
 			logo.AddComponent<Rotationer>();
+			Obj("DatabaseManager").AddComponent<DatabaseManager>();
+			Obj("Analytics").AddComponent<StartAlertAnalytics>().screenName = "/lobby";
+
+			GameObject options = Obj("Options");
+			OptionsPopup popup = options.AddComponent<OptionsPopup>();
+			NamePopup name = options.AddComponent<NamePopup>();
+			Button("OptionsButton", null, 300, 450, "options_button", options, "GoToOptions");
+
+			popup.background = Popup("Background", options.transform, -10, "background_black", 768, 1024);
+			popup.background.GetComponent<SpriteRenderer>().color = new Color(0, 0, 0, 0);
+			Clickable(popup.background, "background_black", options, "CloseCurrentPopup");
+
+			popup.optionsPopup = Popup("OptionsPopup", options.transform, -20, "options_panel", 500, 600);
+			Transform panel = popup.optionsPopup.transform;
+			GameObject playerName = Obj("PlayerName", panel, 0, 220, -1);
+			popup.playerName = playerName.AddComponent<TextMesh>();
+			popup.soundButton = Button("SoundButton", panel, 0, 100, "sound_on_up", options, "ToggleSound");
+			popup.soundSprites = new OptionsPopup.SoundSprites
+			{
+				soundOn = new OptionsPopup.SoundSprites.Sprites { up = new Sprite("sound_on_up"), down = new Sprite("sound_on_down") },
+				soundOff = new OptionsPopup.SoundSprites.Sprites { up = new Sprite("sound_off_up"), down = new Sprite("sound_off_down") },
+			};
+			Button("ChangeNameButton", panel, 0, 0, "change_name", options, "ChangeName");
+			Button("EraseButton", panel, 0, -100, "erase_data", options, "EraseData");
+			Button("CloseButton", panel, 200, 260, "close", options, "CloseOptions");
+
+			popup.confirmErasePopup = Popup("ConfirmErase", options.transform, -30, "confirm_panel", 400, 300);
+			popup.confirmErasePopup.transform.localScale = Vector3.zero;
+			Button("YesButton", popup.confirmErasePopup.transform, -90, -60, "yes", options, "EraseConfirmYes");
+			Button("NoButton", popup.confirmErasePopup.transform, 90, -60, "no", options, "EraseConfirmNo");
+
+			popup.tooltip = name.tooltip = Popup("Tooltip", options.transform, -30, "tooltip_name", 400, 120);
+			popup.tooltip.transform.localPosition = new Vector3(0, -300, -30);
+			popup.namePopup = name;
+
+			name.myPopup = Popup("NamePopup", options.transform, -40, "name_panel", 500, 300);
+			name.myPopup.transform.localScale = Vector3.zero;
+			name.GUIPosition = Obj("NameField", name.myPopup.transform, -200, 40, -1).transform;
+			Button("OkButton", name.myPopup.transform, 0, -90, "ok", options, "ClosePopup");
+			name.style = new GUIStyle { fontSize = 40 };
 			return true;
 		}
 	}

@@ -123,6 +123,9 @@ public class NamePopup : MonoBehaviour
 
     public void OpenTooltip()
     {
+        tooltip.SetActive(true);
+        iTween.ScaleFrom(tooltip, iTween.Hash("scale", new Vector3(0, 0, 0), "time", 0.5f));
+        GetComponent<OptionsPopup>().ShowBackground();
     }
 
     public void CloseTooltip()
@@ -136,5 +139,8 @@ public class NamePopup : MonoBehaviour
 
     public void RealyCloseTooltip()
     {
+        // The shrink leaves the scale at zero, so it is restored for the next open.
+        tooltip.SetActive(false);
+        tooltip.transform.localScale = new Vector3(1, 1, 1);
     }
 }

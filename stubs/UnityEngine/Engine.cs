@@ -249,6 +249,23 @@ namespace UnityEngine
 			invokes.RemoveAll(i => i.target.destroyed);
 		}
 
+		static readonly List<System.Threading.Thread> work = new List<System.Threading.Thread>();
+
+		/// <summary>Real work of the machine (network) on a worker thread, finished before the next frame.</summary>
+		internal static void Work(Action job)
+		{
+			System.Threading.Thread thread = new System.Threading.Thread(() => job()) { IsBackground = true };
+			lock (work) work.Add(thread);
+			thread.Start();
+		}
+
+		static void FinishWork()
+		{
+			System.Threading.Thread[] running;
+			lock (work) { running = work.ToArray(); work.Clear(); }
+			foreach (System.Threading.Thread t in running) t.Join(TimeSpan.FromSeconds(30));
+		}
+
 		internal static void LoadScene(string name) { pendingScene = name; }
 
 		/// <summary>Destroys every object not kept by DontDestroyOnLoad, then builds the scene.</summary>
@@ -277,6 +294,7 @@ namespace UnityEngine
 		/// <summary>One frame of the player loop.</summary>
 		public static void Frame()
 		{
+			FinishWork();
 			Time.frameCount++;
 			Time.deltaTime = FrameStep * Time.timeScale;
 			Time.time += Time.deltaTime;

@@ -132,7 +132,7 @@ namespace UnityEngine
 		public Vector3 extents { get { return size * 0.5f; } }
 		public Vector3 min { get { return center - extents; } }
 		public Vector3 max { get { return center + extents; } }
-		public bool Contains2D(Vector3 p) { return p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y; }
+		public bool Contains2D(Vector3 p) { return size.x > 0 && size.y > 0 && p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y; }
 	}
 
 	public struct Ray

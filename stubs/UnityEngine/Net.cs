@@ -1,4 +1,5 @@
-// Stand-in for the game engine's WWW and Ping. WWW makes a real HTTP GET on a worker thread;
+// Stand-in for the game engine's WWW and Ping. Each runs on a worker thread that the next frame
+// waits for, so the game sees it done a frame later. WWW makes a real HTTP GET;
 // the setting GAME_SERVER_URL (e.g. http://127.0.0.1:8080/) takes the place of the game's server
 // address https://scores.example/. Ping makes a real reachability check on a worker thread; the
 // setting PING_LOCAL_HOSTS (names, comma-separated) makes those host names reach this machine.
@@ -20,7 +21,7 @@ namespace UnityEngine
 			string server = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
 			if (!string.IsNullOrEmpty(server) && url.StartsWith(GameServer))
 				url = server.TrimEnd('/') + "/" + url.Substring(GameServer.Length);
-			new Thread(() => Fetch(url)) { IsBackground = true }.Start();
+			Engine.Work(() => Fetch(url));
 		}
 
 		void Fetch(string url)
@@ -51,7 +52,7 @@ namespace UnityEngine
 
 		public Ping(string address)
 		{
-			new Thread(() => Check(address)) { IsBackground = true }.Start();
+			Engine.Work(() => Check(address));
 		}
 
 		void Check(string address)
