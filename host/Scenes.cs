@@ -7,13 +7,22 @@ using UnityEngine;
 
 namespace Host
 {
-	public static class Scenes
+	public static partial class Scenes
 	{
 		static readonly Dictionary<string, Func<bool>> builders = new Dictionary<string, Func<bool>>
 		{
 			{ "Ads", Ads },
 			{ "Splash", Splash },
 			{ "Lobby", Lobby },
+			{ "StageSelect", StageSelect },
+			{ "RecipesBookSelect", RecipesBookSelect },
+			{ "RecipeSelect", RecipeSelect },
+			{ "RecipeSelect0", RecipeSelect },
+			{ "RecipeSelect1", RecipeSelect },
+			{ "RecipeSelect2", RecipeSelect },
+			{ "RecipeSelect3", RecipeSelect },
+			{ "Recipes", Recipes },
+			{ "Intro", Intro },
 		};
 
 		/// <summary>Builds the named scene; false when the host has no such scene.</summary>
@@ -25,11 +34,13 @@ namespace Host
 
 		static readonly Dictionary<string, tk2dSpriteCollectionData> collections = new Dictionary<string, tk2dSpriteCollectionData>();
 
-		/// <summary>A shared collection of blank sprites, all of one size.</summary>
+		/// <summary>A shared collection of blank sprites, all of one size, holding at least the named ones.</summary>
 		public static tk2dSpriteCollectionData Collection(string name, float width, float height, params string[] sprites)
 		{
 			tk2dSpriteCollectionData c;
-			if (!collections.TryGetValue(name, out c)) collections[name] = c = new tk2dSpriteCollectionData(name, new Vector2(width, height), sprites);
+			if (!collections.TryGetValue(name, out c)) collections[name] = c = new tk2dSpriteCollectionData(name);
+			foreach (string sprite in sprites)
+				if (c.GetSpriteIdByName(sprite) < 0) c.spriteDefinitions.Add(new tk2dSpriteDefinition { name = sprite, size = new Vector2(width, height) });
 			return c;
 		}
 
@@ -48,6 +59,27 @@ namespace Host
 			s.Collection = collection;
 			s.spriteId = collection.GetSpriteIdByName(sprite);
 			return s;
+		}
+
+		/// <summary>A 2D Toolkit text.</summary>
+		public static tk2dTextMesh Text(string name, Transform parent, float x, float y, string text = "")
+		{
+			tk2dTextMesh mesh = Obj(name, parent, x, y, -1).AddComponent<tk2dTextMesh>();
+			mesh.text = text;
+			mesh.Commit();
+			return mesh;
+		}
+
+		/// <summary>A 2D Toolkit sprite button whose click sends message to target.</summary>
+		public static GameObject TkButton(string name, Transform parent, float x, float y, tk2dSpriteCollectionData collection, string sprite, GameObject target, string message)
+		{
+			GameObject go = Obj(name, parent, x, y, -1);
+			Sprite(go, collection, sprite);
+			go.AddComponent<BoxCollider>();
+			tk2dButton button = go.AddComponent<tk2dButton>();
+			button.targetObject = target;
+			button.messageName = message;
+			return go;
 		}
 
 		/// <summary>The orthographic main camera: one world unit a pixel, the screen centred on the origin.</summary>
@@ -125,6 +157,7 @@ namespace Host
 		static bool Lobby()
 		{
 			Camera();
+			LobbyBooks();
 			GameObject theme = Obj("SoundTheme");
 			AudioSource music = theme.AddComponent<AudioSource>();
 			music.clip = new AudioClip("lobby_theme", 60f);

@@ -15,11 +15,7 @@ public class tk2dSpriteCollectionData : Object
 {
 	public List<tk2dSpriteDefinition> spriteDefinitions = new List<tk2dSpriteDefinition>();
 
-	public tk2dSpriteCollectionData(string name, Vector2 size, params string[] spriteNames)
-	{
-		this.name = name;
-		foreach (string n in spriteNames) spriteDefinitions.Add(new tk2dSpriteDefinition { name = n, size = size });
-	}
+	public tk2dSpriteCollectionData(string name) { this.name = name; }
 
 	public int Count { get { return spriteDefinitions.Count; } }
 

@@ -19,13 +19,14 @@ namespace UnityEngine
 
 		public static string Folder { get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources"); } }
 
-		/// <summary>A new prefab kept at a path: an asset, never in a scene, so its scripts do not run.</summary>
+		/// <summary>A new prefab, kept at a path when one is given: an asset, never in a scene, so its
+		/// scripts do not run until it is instantiated.</summary>
 		public static GameObject Prefab(string path, string name)
 		{
 			GameObject prefab = new GameObject(name);
 			prefab.asset = true;
 			Engine.roots.Remove(prefab);
-			loaded[path] = prefab;
+			if (path != null) loaded[path] = prefab;
 			return prefab;
 		}
 
