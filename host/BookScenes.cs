@@ -212,7 +212,8 @@ namespace Host
 			return block;
 		}
 
-		/// <summary>The dish block of the recipe screens: the dish's image, its name, and a row of ingredients a step.</summary>
+		/// <summary>The dish blocks: of the recipe screens (the dish's image, its name, and a row of ingredients a
+		/// step), and of the recipe bar in play (image, name and step counter).</summary>
 		static void DishBlockDisplay()
 		{
 			if (Resources.Load<GameObject>("Prefab/Core/DishBlockDisplay") != null) return;
@@ -220,6 +221,10 @@ namespace Host
 			Sprite(Obj("Image", block.transform, -150, 0, -1), Dishes(), "blockedRecipe");
 			Text("Name", block.transform, -150, -120);
 			Obj("Recipes", block.transform, 0, 0, -1);
+			block = Resources.Prefab("Prefab/Core/DishBlock", "DishBlock");
+			Sprite(Obj("Image", block.transform, 0, 0, -1), Dishes(), "blockedRecipe");
+			Text("Name", block.transform, 0, -80);
+			Text("RecipeStage", block.transform, 0, -110).gameObject.AddComponent<MeshRenderer>();
 		}
 
 		static bool Recipes()

@@ -23,6 +23,8 @@ namespace Host
 			{ "RecipeSelect3", RecipeSelect },
 			{ "Recipes", Recipes },
 			{ "Intro", Intro },
+			{ "MainSceneMatch3", () => GameScene(true) },
+			{ "MainScene", () => GameScene(false) },
 		};
 
 		/// <summary>Builds the named scene; false when the host has no such scene.</summary>

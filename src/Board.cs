@@ -69,6 +69,9 @@ public partial class Board : MonoBehaviour
 
 	public bool lastSort = false;
 
+	// Flies a matched ingredient to the recipe bar (ClearEffectMatch3).
+	public GameObject clearEffectPrefab;
+
 	/// <summary>
 	/// Shuffle the sortable array.
 	/// </summary>
@@ -89,7 +92,25 @@ public partial class Board : MonoBehaviour
 	/// The stage ingredient the board now holds fewest of.
 	/// </summary>
 	public string GetScarceIngredient() {
-		throw new System.NotImplementedException();
+		string scarce = null;
+		int fewest = int.MaxValue;
+		foreach (Recipe recipe in Orders.instance.stageDish.recipes) {
+			foreach (string ingredient in recipe.ingredients) {
+				// Blazing ingredients sit on the board under their blazable sprite.
+				string sprite = OrdersMatch3.instanceSon.GetBlazableName(ingredient);
+				int count = 0;
+				foreach (GameObject block in board) {
+					if (block && block.GetComponent<Block>().sprite.GetCurrentSpriteDef().name == sprite) {
+						count++;
+					}
+				}
+				if (count < fewest) {
+					fewest = count;
+					scarce = sprite;
+				}
+			}
+		}
+		return scarce;
 	}
 
 	/// <summary>
@@ -97,6 +118,19 @@ public partial class Board : MonoBehaviour
 	/// ingredient, which flies to that ingredient's slot on the recipe bar.
 	/// </summary>
 	public void FillClearEffect(List<GameObject> matches, Vector2 min, Vector2 max, ref Rect center, GameObject convergingPoint = null) {
-		throw new System.NotImplementedException();
+		center = new Rect(min.x, min.y, max.x - min.x, max.y - min.y);
+		// An L or T converges on the shared block, a straight run on the middle of its area.
+		Vector2 point = convergingPoint ? (Vector2)convergingPoint.transform.position : center.center;
+		foreach (GameObject match in matches) {
+			match.GetComponent<Block>().currentMatchedCenter = point;
+		}
+
+		string ingredient = matches[0].GetComponent<Block>().sprite.GetCurrentSpriteDef().name;
+		if (ingredient == "phosphorus") {
+			return;
+		}
+		GameObject effect = (GameObject)Instantiate(clearEffectPrefab, new Vector3(point.x, point.y, transform.position.z - 10), Quaternion.identity);
+		effect.GetComponent<tk2dSprite>().SetSprite(OrdersMatch3.instanceSon.GetBlazingName(ingredient));
+		effect.GetComponent<ClearEffectMatch3>().destination = OrdersMatch3.instanceSon.GetCurPositionToMoveTo(ingredient);
 	}
 }

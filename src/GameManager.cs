@@ -262,6 +262,7 @@ public void CreateWinRoutine()
 
     
   	Orders.instance.SaveLocalScore(Mathf.RoundToInt(Orders.instance.score), currentTimePassed);
+  	DatabaseManager.instance.PersistScore(Mathf.RoundToInt(Orders.instance.score).ToString(), currentSessionStars.ToString());
 
   	instance.state = State.ENDED;
 

@@ -379,6 +379,7 @@ public class OrdersMatch3 : Orders{
 	public int totalMissingIngredients = 6;
 
 	public void Close() {
+		introScreenDisplay.SetActive (false);
 		GameManager.instance.state = GameManager.State.RUNNING;
 		Time.timeScale = 1f;
 	}

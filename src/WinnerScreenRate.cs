@@ -9,7 +9,25 @@ public class WinnerScreenRate : MonoBehaviour {
 	public int curRate;
 	public bool callPopRate;
 
+	// The dish image; its PulseEffect sets callPopRate when it has popped in.
+	public tk2dSprite dish;
+	// Only the winner screen shows the score.
+	public tk2dTextMesh scoreText;
+	public GameObject[] stars;
+
 	public void LoadAnimation(string spriteName) {
-		throw new System.NotImplementedException();
+		dish.SetSprite(spriteName);
+	}
+
+	void Update() {
+		if (scoreText != null) {
+			scoreText.text = "" + score;
+			scoreText.Commit();
+		}
+		if (callPopRate) {
+			for (int i = 0; i < stars.Length; i++) {
+				stars[i].SetActive(i < curRate);
+			}
+		}
 	}
 }

@@ -100,7 +100,11 @@ namespace UnityEngine
 		public static void Log(object message) { Console.WriteLine("[log] " + message); }
 		public static void LogWarning(object message) { Console.WriteLine("[warning] " + message); }
 		public static void LogError(object message) { Console.WriteLine("[error] " + message); }
-		public static void LogException(Exception e) { Console.WriteLine("[exception] " + e); }
+		public static void LogException(Exception e)
+		{
+			string[] stack = (e.StackTrace ?? "").Split('\n');
+			Console.WriteLine("[exception] " + e.GetType().Name + ": " + e.Message + " " + string.Join(" ", stack.Take(2).Select(s => s.Trim())));
+		}
 		public static void Break() { Console.WriteLine("[log] Debug.Break: the editor would pause here"); }
 	}
 
