@@ -345,13 +345,21 @@ public void CreateWinRoutine()
   {
     LevelManager.instance.AdvanceStage();
     Time.timeScale = 1;
-    Application.LoadLevel("MainScene");
+    Application.LoadLevel(StageScene());
   }
   
   public void  Restart()
   {
     Time.timeScale = 1;
-    Application.LoadLevel("MainScene");
+    Application.LoadLevel(StageScene());
+  }
+
+  /// <summary>
+  /// Match-3 dishes play in their own scene, as StageSelectManager.OpenStageScreen loads them.
+  /// </summary>
+  string StageScene()
+  {
+    return LevelManager.instance.dishManagerOb.GetComponent<DishManager>().GetStageDish(LevelManager.StageNumber).match3 ? "MainSceneMatch3" : "MainScene";
   }
   
   public void  GoToLobby()

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using Xunit;
 
 /// <summary>Starts the host on a scene with a fresh preferences folder, and types commands into it.</summary>
 public static class Play
@@ -23,6 +24,50 @@ public static class Play
 	}
 
 	public static GameObject Find(string name) { return Host.Program.Find(name); }
+
+	/// <summary>Opens a stage from StageSelect, the stages before it unlocked with one star each.</summary>
+	public static string Stage(int stage)
+	{
+		string folder = Start("Lobby");
+		PlayerPrefs.SetString("player_name", "Ana");
+		int[] firsts = { 1, 13, 19, 31, 40 };
+		int book = Array.FindLastIndex(firsts, f => f <= stage);
+		PlayerPrefs.SetString("InitialRange", firsts[book].ToString());
+		PlayerPrefs.SetString("FinalRange", (firsts[book + 1] - 1).ToString());
+		for (int i = 1; i < stage; i++) PlayerPrefs.SetInt("Stage" + i + "Stars", 1);
+		Type("scene StageSelect", "wait 0.1", "click Stage " + (stage - 1), "wait 0.2");
+		return folder;
+	}
+
+	/// <summary>Runs frames until no block of the board falls, swaps or fades.</summary>
+	public static void Settle()
+	{
+		for (int i = 0; i < 100 && !Match3Board.instanceSon.WholeBoardFilled(); i++) Type("wait 0.1");
+		Assert.True(Match3Board.instanceSon.WholeBoardFilled());
+	}
+
+	/// <summary>Lays out the settled board, one letter a cell (row 1 first) standing for an ingredient, no useless ones.</summary>
+	public static void Arrange(string[] rows, params string[] ingredients)
+	{
+		Settle();
+		Arrange((row, col) => ingredients["AFUM".IndexOf(rows[row - 1][col])]);
+	}
+
+	public static void Arrange(Func<int, int, string> sprite)
+	{
+		Board board = Board.instance;
+		for (int row = 1; row <= board.rows; row++)
+			for (int col = 0; col < board.cols; col++)
+			{
+				BlockMatch3 block = board.board[row, col].GetComponent<BlockMatch3>();
+				block.sprite.SetSprite(sprite(row, col));
+				block.spriteName = sprite(row, col);
+				block.unmatchableBlock = false;
+				block.canMove = true;
+			}
+	}
+
+	public static float Score { get { return Orders.instance.score; } }
 
 	public static T[] All<T>() where T : Component
 	{

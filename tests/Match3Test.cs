@@ -1,0 +1,164 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Stage 20 (amendoim, farinha, acucar, manteiga on 5 x 5) played as a player would.</summary>
+public class Match3Test
+{
+	static readonly string[] ingredients = { "amendoim", "farinha", "acucar", "manteiga" };
+
+	/// <summary>No line anywhere; one move (row 5, column 2 up) makes three amendoim on row 5.</summary>
+	static readonly string[] oneMove = { "UMAUM", "MAUMA", "AUMAU", "UMAUM", "AAMFU" };
+
+	static float Play20()
+	{
+		Play.Stage(20);
+		Play.Type("click Play");
+		Play.Settle();
+		// The clear effects of the first cascades land a second after their blocks have gone.
+		Play.Type("wait 1.5");
+		Play.Settle();
+		return Play.Score;
+	}
+
+	static GameObject At(int row, int col) { return Board.instance.board[row, col]; }
+
+	[Fact]
+	public void TheIntroButtonStartsTheClock()
+	{
+		Play.Stage(20);
+		tk2dTextMesh clock = Play.Find("Time").GetComponent<tk2dTextMesh>();
+		Play.Type("wait 2");
+		Assert.Equal("01:30", clock.shownText);
+		Play.Type("click Play", "wait 1.9");
+		Assert.Equal("01:28", clock.shownText);
+		Assert.False(Orders.instance.introScreenDisplay.activeSelf);
+	}
+
+	[Fact]
+	public void ASwapThatMakesALineScoresAfterTheFadeAndRevealsTheMissingIngredient()
+	{
+		float start = Play20();
+		Play.Arrange(oneMove, ingredients);
+		GameObject moving = At(5, 2), other = At(4, 2);
+		Play.Type("click " + moving.name);
+		Assert.True(moving.GetComponent<Block>().selected);
+		Play.Type("click " + other.name, "wait 0.3");
+		Assert.True(other.GetComponent<Block>().matched);
+		Assert.Equal(start, Play.Score);
+		Play.Type("wait 0.5");
+		Assert.Equal(start + 10, Play.Score);
+		GameObject bar = OrdersMatch3.instanceSon.currentBlocks.Single(b => b.name == "ingredient_amendoim");
+		Assert.True(bar.transform.Find("ingredient").GetComponent<tk2dSprite>().color.a < 1);
+		Play.Type("wait 0.6");
+		Assert.Equal(1f, bar.transform.Find("ingredient").GetComponent<tk2dSprite>().color.a);
+		Assert.True(Play.Score >= start + 110);
+	}
+
+	[Fact]
+	public void ASwapThatMakesNoLineSwapsBackAndASwipeMovesTheSelectedBlock()
+	{
+		float start = Play20();
+		Play.Arrange(oneMove, ingredients);
+		GameObject a = At(1, 0), b = At(1, 1);
+		Play.Type("click " + a.name, "click " + b.name, "wait 1");
+		Assert.Same(a, At(1, 0));
+		Assert.Same(b, At(1, 1));
+		Assert.Equal(start, Play.Score);
+
+		GameObject other = At(4, 2);
+		Play.Type("click " + At(5, 2).name, "swipe up", "wait 0.3");
+		Assert.True(other.GetComponent<Block>().matched);
+	}
+
+	[Fact]
+	public void AnLShapeCountsItsCornerOnce()
+	{
+		float start = Play20();
+		Play.Arrange(new[] { "AUMAU", "UMAUM", "FAUMA", "FUMAU", "FFFMA" }, ingredients);
+		Play.Type("wait 0.6");
+		Assert.Equal(start + 100, Play.Score);
+	}
+
+	[Fact]
+	public void UselessIngredientsDropToTheShelfAndAFullShelfClears()
+	{
+		float start = Play20();
+		// Row 1 keeps a move, so the board is not reshuffled when row 5 is all useless.
+		Play.Arrange(new[] { "UUAUM", "MAUMA", "AUMAU", "UMAUM", "AAMFU" }, ingredients);
+		for (int col = 0; col < 5; col++) At(5, col).GetComponent<BlockMatch3>().unmatchableBlock = true;
+		Play.Type("wait 0.5");
+		Assert.Equal(start + 5 * 30 + 100, Play.Score);
+		Assert.Empty(Match3Board.instanceSon.usellesIngredients);
+	}
+
+	[Fact]
+	public void ABoardWithNoMoveLeftIsReshuffled()
+	{
+		Play20();
+		Play.Arrange(new[] { "FMFMF", "UAUAU", "MFMFM", "AUAUA", "FMFMF" }, ingredients);
+		Play.Type("wait 0.1");
+		Assert.True(Play.Find("Board/Shuffle").activeSelf);
+		Assert.True(Board.instance.GetComponent<AudioSource>().isPlaying);
+	}
+
+	[Fact]
+	public void TheClockPulsesInItsLastSecondsAndTheStageEndsOnAGameOverWithoutStars()
+	{
+		Play.Stage(20);
+		Play.Type("click Play", "wait 79");
+		Assert.False(Play.Find("Time").GetComponent<PulseEffectNormalObjects>().enabled);
+		Play.Type("wait 2");
+		Assert.True(Play.Find("Time").GetComponent<PulseEffectNormalObjects>().enabled);
+		Assert.True(GameManager.instance.countdownSound.isPlaying);
+		Play.Type("wait 10");
+		GameObject screen = Play.Find("GameOverScreen(Clone)");
+		Assert.Equal(0.5f, screen.transform.Find("NextStage").GetComponent<tk2dSprite>().color.a);
+		Play.Type("click Restart");
+		Assert.Equal("MainSceneMatch3", Application.loadedLevelName);
+		Assert.Equal(20, LevelManager.StageNumber);
+	}
+
+	[Fact]
+	public void FindingEveryIngredientEarnsStarsTheUnlockedScreenAndSendsTheScore()
+	{
+		string folder = Play.Stage(20);
+		Play.Type("click Play", "wait 1");
+		foreach (string ingredient in ingredients) OrdersMatch3.instanceSon.CheckIfMatchIsMissingIngredient(ingredient);
+		Assert.Equal(4 * 100 + 1000f, Play.Score);
+		Assert.Equal(1, GameManager.instance.GetCurrentStarsGained());
+		Play.Type("wait 90");
+		Assert.Equal("Biscoito de\nAmendoim", Play.Find("UnlockedStage(Clone)/RecipeName").GetComponent<tk2dTextMesh>().shownText);
+		Play.Type("wait 4");
+		GameObject screen = Play.Find("WinnerScreen(Clone)");
+		Assert.Equal("1400", screen.transform.Find("Score").GetComponent<tk2dTextMesh>().shownText);
+		Assert.Equal(new[] { true, false, false }, Enumerable.Range(1, 3).Select(i => screen.transform.Find("Star" + i).gameObject.activeSelf));
+		Assert.Equal(1, PlayerPrefs.GetInt("Stage20Stars"));
+		Assert.Contains("\"score\": \"1400\"", System.IO.File.ReadAllText(System.IO.Path.Combine(folder, "score-server.json")));
+		Play.Type("click NextStage");
+		Assert.Equal(21, LevelManager.StageNumber);
+		Assert.Equal("MainSceneMatch3", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void TheMenuPausesTheClockShowsTheBestAndOpensTheInstructions()
+	{
+		Play.Stage(20);
+		PlayerPrefs.SetInt("Stage20Score", 1520);
+		PlayerPrefs.SetFloat("Stage20Time", 125);
+		Play.Type("click Play", "wait 1", "click ButtonMenu");
+		tk2dTextMesh clock = Play.Find("Time").GetComponent<tk2dTextMesh>();
+		string paused = clock.shownText;
+		Play.Type("wait 3");
+		Assert.Equal(paused, clock.shownText);
+		Assert.Equal("1520", Play.Find("PauseMenu(Clone)/BestScore").GetComponent<tk2dTextMesh>().shownText);
+		Assert.Equal("02:05", Play.Find("PauseMenu(Clone)/BestTime").GetComponent<tk2dTextMesh>().shownText);
+		Play.Type("click Help");
+		Assert.Equal("instructions_match3", Play.Find("Instructions").GetComponent<tk2dSprite>().CurrentSprite.name);
+		Assert.False(Play.Find("Instructions").transform.Find("InstructionsRight").gameObject.activeSelf);
+		Play.Type("click CloseInstructions", "click PauseMenu(Clone)/Sound");
+		Assert.Equal(0, PlayerPrefs.GetInt("SoundEnabled"));
+		Play.Type("click Resume", "wait 2");
+		Assert.NotEqual(paused, clock.shownText);
+	}
+}
