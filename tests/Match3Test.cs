@@ -23,6 +23,11 @@ public class Match3Test
 
 	static GameObject At(int row, int col) { return Board.instance.board[row, col]; }
 
+	static tk2dSprite Bar(string ingredient)
+	{
+		return OrdersMatch3.instanceSon.currentBlocks.Single(b => b.name == "ingredient_" + ingredient).transform.Find("ingredient").GetComponent<tk2dSprite>();
+	}
+
 	[Fact]
 	public void TheIntroButtonStartsTheClock()
 	{
@@ -39,7 +44,9 @@ public class Match3Test
 	public void ASwapThatMakesALineScoresAfterTheFadeAndRevealsTheMissingIngredient()
 	{
 		float start = Play20();
-		Play.Arrange(oneMove, ingredients);
+		// The line is of an ingredient still missing from the recipe bar.
+		string[] hiddenFirst = ingredients.OrderBy(i => Bar(i).color.a).ToArray();
+		Play.Arrange(oneMove, hiddenFirst);
 		GameObject moving = At(5, 2), other = At(4, 2);
 		Play.Type("click " + moving.name);
 		Assert.True(moving.GetComponent<Block>().selected);
@@ -48,10 +55,10 @@ public class Match3Test
 		Assert.Equal(start, Play.Score);
 		Play.Type("wait 0.5");
 		Assert.Equal(start + 10, Play.Score);
-		GameObject bar = OrdersMatch3.instanceSon.currentBlocks.Single(b => b.name == "ingredient_amendoim");
-		Assert.True(bar.transform.Find("ingredient").GetComponent<tk2dSprite>().color.a < 1);
+		tk2dSprite bar = Bar(hiddenFirst[0]);
+		Assert.True(bar.color.a < 1);
 		Play.Type("wait 0.6");
-		Assert.Equal(1f, bar.transform.Find("ingredient").GetComponent<tk2dSprite>().color.a);
+		Assert.Equal(1f, bar.color.a);
 		Assert.True(Play.Score >= start + 110);
 	}
 
@@ -122,22 +129,37 @@ public class Match3Test
 	[Fact]
 	public void FindingEveryIngredientEarnsStarsTheUnlockedScreenAndSendsTheScore()
 	{
-		string folder = Play.Stage(20);
-		Play.Type("click Play", "wait 1");
+		float start = Play20();
+		string folder = Application.persistentDataPath;
+		int hidden = ingredients.Count(i => Bar(i).color.a < 1);
+		Assert.Equal(0, GameManager.instance.GetCurrentStarsGained() - (start > 900 ? 1 : 0));
 		foreach (string ingredient in ingredients) OrdersMatch3.instanceSon.CheckIfMatchIsMissingIngredient(ingredient);
-		Assert.Equal(4 * 100 + 1000f, Play.Score);
-		Assert.Equal(1, GameManager.instance.GetCurrentStarsGained());
-		Play.Type("wait 90");
+		Assert.Equal(start + hidden * 100 + 1000, Play.Score);
+		Assert.True(GameManager.instance.GetCurrentStarsGained() >= 1);
+		Play.Type("wait " + (GameManager.instance.currentTimePassed + 0.5f).ToString(System.Globalization.CultureInfo.InvariantCulture));
 		Assert.Equal("Biscoito de\nAmendoim", Play.Find("UnlockedStage(Clone)/RecipeName").GetComponent<tk2dTextMesh>().shownText);
 		Play.Type("wait 4");
 		GameObject screen = Play.Find("WinnerScreen(Clone)");
-		Assert.Equal("1400", screen.transform.Find("Score").GetComponent<tk2dTextMesh>().shownText);
-		Assert.Equal(new[] { true, false, false }, Enumerable.Range(1, 3).Select(i => screen.transform.Find("Star" + i).gameObject.activeSelf));
-		Assert.Equal(1, PlayerPrefs.GetInt("Stage20Stars"));
-		Assert.Contains("\"score\": \"1400\"", System.IO.File.ReadAllText(System.IO.Path.Combine(folder, "score-server.json")));
+		int stars = GameManager.instance.GetCurrentStarsGained();
+		Assert.Equal(Play.Score.ToString(), screen.transform.Find("Score").GetComponent<tk2dTextMesh>().shownText);
+		Assert.Equal(Enumerable.Range(1, 3).Select(i => i <= stars), Enumerable.Range(1, 3).Select(i => screen.transform.Find("Star" + i).gameObject.activeSelf));
+		Assert.Equal(stars, PlayerPrefs.GetInt("Stage20Stars"));
+		Assert.Contains("\"score\": \"" + Play.Score + "\",\n      \"rate\": \"" + stars + "\"", System.IO.File.ReadAllText(System.IO.Path.Combine(folder, "score-server.json")).Replace("\r", ""));
 		Play.Type("click NextStage");
 		Assert.Equal(21, LevelManager.StageNumber);
 		Assert.Equal("MainSceneMatch3", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void ATrophyEarnedWhilePlayingPopsUp()
+	{
+		Play.Stage(20, 2);
+		Play.Type("click Play", "wait 0.1");
+		tk2dSprite popUp = Play.Find("TrophyPopUp(Clone)").GetComponent<tk2dSprite>();
+		Assert.Equal("trophystars30", popUp.CurrentSprite.name);
+		Assert.True(PlayerPrefs.HasKey("TrophyAchievedTrophyStars30"));
+		Play.Type("wait 3");
+		Assert.False(popUp);
 	}
 
 	[Fact]

@@ -26,7 +26,7 @@ public static class Play
 	public static GameObject Find(string name) { return Host.Program.Find(name); }
 
 	/// <summary>Opens a stage from StageSelect, the stages before it unlocked with one star each.</summary>
-	public static string Stage(int stage)
+	public static string Stage(int stage, int stars = 1)
 	{
 		string folder = Start("Lobby");
 		PlayerPrefs.SetString("player_name", "Ana");
@@ -34,7 +34,7 @@ public static class Play
 		int book = Array.FindLastIndex(firsts, f => f <= stage);
 		PlayerPrefs.SetString("InitialRange", firsts[book].ToString());
 		PlayerPrefs.SetString("FinalRange", (firsts[book + 1] - 1).ToString());
-		for (int i = 1; i < stage; i++) PlayerPrefs.SetInt("Stage" + i + "Stars", 1);
+		for (int i = 1; i < stage; i++) PlayerPrefs.SetInt("Stage" + i + "Stars", stars);
 		Type("scene StageSelect", "wait 0.1", "click Stage " + (stage - 1), "wait 0.2");
 		return folder;
 	}
