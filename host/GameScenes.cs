@@ -122,7 +122,10 @@ namespace Host
 
 			GameObject gmObject = Obj("GameManager");
 			GameManager gm = gmObject.AddComponent<GameManager>();
-			gm.state = GameManager.State.LOADING;
+			// The match-3 clock starts when the intro is closed; the classic one after a lead-in
+			// in which the board's runs are broken up.
+			gm.state = match3 ? GameManager.State.LOADING : GameManager.State.ORGANIZE;
+			gm.timePassed = 2f;
 			gm.timeText = Text("Time", null, 300, 480);
 			PulseEffectNormalObjects clockPulse = gm.timeText.gameObject.AddComponent<PulseEffectNormalObjects>();
 			clockPulse.scaleTime = 0.5f;
@@ -137,6 +140,8 @@ namespace Host
 
 			GameObject ordersObject = Obj("Orders");
 			OrdersMatch3 orders = ordersObject.AddComponent<OrdersMatch3>();
+			orders.currentReceipt = "";
+			CookingBlock();
 			Sound(ordersObject, "timer_warning", 2f);
 			orders.ingredientBlockPrefab = BarIngredient("IngredientBlock", false);
 			orders.ingredientBlockDisplayPrefab = BarIngredient("IngredientBlockDisplay", true);
@@ -192,6 +197,30 @@ namespace Host
 			Sprite(enabler.achievmentPopUpPrefab, Collection("trophies", 120, 120), "trophyfirstdish");
 			enabler.achievmentPopUpPrefab.AddComponent<TrophyPopUpEffect>();
 			return true;
+		}
+
+		/// <summary>The cooking timer of a finished dish: raw, cooked, burnt; a click releases it.</summary>
+		static void CookingBlock()
+		{
+			if (Resources.Load<GameObject>("Prefab/Minigames/Cooking/Cookingblock") != null) return;
+			GameObject block = Resources.Prefab("Prefab/Minigames/Cooking/Cookingblock", "Cookingblock");
+			Sprite(block, Collection("cooking", 90, 90, "cooking_block"), "cooking_block");
+			block.AddComponent<BoxCollider>();
+			block.AddComponent<AudioSource>();
+			tk2dButton release = block.AddComponent<tk2dButton>();
+			release.targetObject = block;
+			release.messageName = "ReleaseItem";
+			CookingItem item = block.AddComponent<CookingItem>();
+			item.greenSound = new AudioClip("pronto", 1f);
+			item.redSoundOven = new AudioClip("queimou", 1f);
+			item.redSoundFridge = new AudioClip("congelou", 1f);
+			item.ascendEffectPrefab = AscendText("CookFeedback");
+			Sprite(Obj("Sprite", block.transform, 0, 0, -1), Collection("cooking", 90, 90, "cooking_item"), "cooking_item");
+			GameObject timer = Obj("Timer", Obj("Quad", Obj("CookingTimer", block.transform, 0, -50, -1).transform).transform);
+			timer.AddComponent<MeshRenderer>();
+			item.effectsAnimation = Obj("Effects", block.transform, 0, 0, -2);
+			item.effectsAnimation.AddComponent<tk2dSpriteAnimator>();
+			item.effectsAnimation.SetActive(false);
 		}
 
 		static void Board()

@@ -129,6 +129,10 @@ public partial class Board : MonoBehaviour
 		if (ingredient == "phosphorus") {
 			return;
 		}
+		// The classic stages collect the ingredients of the current recipe step.
+		if (!LevelManager.instance.match3Game) {
+			Orders.instance.CollectIngredient(OrdersMatch3.instanceSon.GetBlazingName(ingredient));
+		}
 		GameObject effect = (GameObject)Instantiate(clearEffectPrefab, new Vector3(point.x, point.y, transform.position.z - 10), Quaternion.identity);
 		effect.GetComponent<tk2dSprite>().SetSprite(OrdersMatch3.instanceSon.GetBlazingName(ingredient));
 		effect.GetComponent<ClearEffectMatch3>().destination = OrdersMatch3.instanceSon.GetCurPositionToMoveTo(ingredient);

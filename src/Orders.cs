@@ -384,6 +384,30 @@ public class Orders : MonoBehaviour {
         }
     }
     /// <summary>
+    /// A match of an ingredient of the current step collects it in currentReceipt. When the step
+    /// has all of its ingredients it is done; a done last step goes to the cooking queue.
+    /// </summary>
+    public void CollectIngredient(string ingredient) {
+        List<string> collected = new List<string>(currentReceipt.Split(';'));
+        if (currentDish.recipe.matched || !currentDish.recipe.ingredients.Contains(ingredient) || collected.Contains(ingredient)) {
+            return;
+        }
+        currentReceipt += ingredient + ";";
+        collected.Add(ingredient);
+        foreach (string item in currentDish.recipe.ingredients) {
+            if (!collected.Contains(item)) {
+                return;
+            }
+        }
+        currentDish.recipe.matched = true;
+        if (currentReceiptStage == stageDish.recipes.Count - 1) {
+            CreateCookingItem();
+            TutorialController.instance.mayTriggerScreen2 = true;
+        }
+        SetOrder(0);
+    }
+
+    /// <summary>
     /// Stopping by name first restarts the whiteout if a match comes in mid-fade; total is not
     /// used.
     /// </summary>

@@ -11,6 +11,7 @@ public static class Play
 	{
 		string folder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 		Environment.SetEnvironmentVariable("GAME_DATA_PATH", folder);
+		Environment.SetEnvironmentVariable("GAME_RANDOM_SEED", "7");
 		Host.Program.Start(scene);
 		return folder;
 	}

@@ -289,6 +289,7 @@ namespace UnityEngine
 			roots.Clear(); coroutines.Clear(); destroys.Clear(); invokes.Clear(); pendingWake.Clear();
 			pendingScene = null; deferDepth = 0;
 			Time.time = 0; Time.timeScale = 1; Time.frameCount = 0;
+			Random.Reseed();
 		}
 
 		/// <summary>One frame of the player loop.</summary>

@@ -169,9 +169,18 @@ namespace UnityEngine
 		public static float InverseLerp(float a, float b, float v) { return a == b ? 0 : Clamp01((v - a) / (b - a)); }
 	}
 
+	/// <summary>Seeded from the setting GAME_RANDOM_SEED, when it is set, at every engine reset, so a run
+	/// can be replayed; otherwise from the clock, as the engine does.</summary>
 	public static class Random
 	{
-		static readonly System.Random rng = new System.Random();
+		static System.Random rng = new System.Random();
+
+		internal static void Reseed()
+		{
+			int seed;
+			rng = int.TryParse(Environment.GetEnvironmentVariable("GAME_RANDOM_SEED"), out seed) ? new System.Random(seed) : new System.Random();
+		}
+
 		/// <summary>The upper bound is exclusive for integers and inclusive for floats.</summary>
 		public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
 		public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
