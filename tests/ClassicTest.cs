@@ -52,4 +52,73 @@ public class ClassicTest
 		Assert.True(expected >= 1);
 		Assert.Equal(expected, GameManager.instance.GetCurrentStarsGained());
 	}
+
+	[Fact]
+	public void ATwoStepRecipeCountsItsStepsAndShowsStage13sTutorials()
+	{
+		Play.Stage(13);
+		string[] dish = { "farinha", "queijo_ralado", "manteiga", "ovos" };
+		Play.Type("click Play");
+		Assert.Equal("Etapa: 1/2", Play.Find("DishBlock(Clone)/RecipeStage").GetComponent<tk2dTextMesh>().shownText);
+		float start = Play.Score;
+		Play.Arrange(new[] { "AAAUM", "FFFMU", "UMUAF", "MUMFA", "UAFUM" }, dish);
+		Play.Type("wait 0.7");
+		Assert.Equal(1, Orders.instance.currentReceiptStage);
+		Assert.Equal("Etapas: 2/2", Play.Find("DishBlock(Clone)/RecipeStage").GetComponent<tk2dTextMesh>().shownText);
+		Assert.Equal(new[] { "ingredient_manteiga", "ingredient_ovos" }, Orders.instance.currentBlocks.Select(b => b.name));
+		Assert.Equal(start + 2 * 10 + 2 * 10, Play.Score);
+		Assert.Equal(6, Screen);
+		Assert.Empty(Orders.instance.CookingQueue);
+		Play.Type("tap 10 10", "wait 0.1");
+		Play.Arrange(new[] { "UUUAF", "MMMFA", "AFAUM", "FAFMU", "AUMAF" }, dish);
+		Play.Type("wait 0.1");
+		Assert.Single(Orders.instance.CookingQueue);
+		Assert.Equal(7, Screen);
+		Play.Type("wait 7", "click Cookingblock(Clone)");
+		Assert.Equal(0, Screen);
+		Assert.Equal(1, Orders.instance.totalDishesCompleted);
+	}
+
+	[Fact]
+	public void ADishReleasedRawOrLeftTooLongInTheFridgeScoresNothing()
+	{
+		Play.Stage(2);
+		string[] dish = { "leite_condensado", "creme_de_leite", "morango" };
+		string[] threeLines = { "AAAUF", "FFFAU", "UUUFA", "FAFAU", "AUAUF" };
+		Play.Type("click Play", "wait 0.1", "tap 10 10");
+		Assert.Equal("base_geladeira", Orders.instance.preparationType.CurrentSprite.name);
+		Play.Arrange(threeLines, dish);
+		Play.Type("wait 1");
+		float before = Play.Score;
+		Play.Type("click Cookingblock(Clone)", "wait 0.1");
+		Assert.Equal("Não está pronto!", Play.Find("CookFeedback(Clone)").GetComponent<TextMesh>().text);
+		Assert.Equal(before, Play.Score);
+		Assert.Equal(0, Orders.instance.totalDishesCompleted);
+
+		Play.Arrange(threeLines, dish);
+		Play.Type("wait 12");
+		Assert.Equal(CookingFoodState.Burnt, Cooking.CookState);
+		Assert.Equal("BurnedIce", Cooking.effectsAnimation.GetComponent<tk2dSpriteAnimator>().playingClip);
+		before = Play.Score;
+		Play.Type("click Cookingblock(Clone)", "wait 0.1");
+		TextMesh feedback = Play.All<TextMesh>().Last(t => t.name == "CookFeedback(Clone)");
+		Assert.Equal("Congelou!", feedback.text);
+		Assert.Equal(Color.white, feedback.color);
+		Assert.Equal(before, Play.Score);
+	}
+
+	[Fact]
+	public void TheLeadInBreaksUpRunsOnTheBoardBeforeTheClockStarts()
+	{
+		Play.Stage(3);
+		Assert.Equal(GameManager.State.ORGANIZE, GameManager.instance.state);
+		Play.Arrange(new[] { "FUMFU", "AAAMF", "UMFUM", "MFUMF", "FUMFU" }, "macarrao", "tomate", "queijo_ralado", "oregano");
+		Play.Type("wait 0.1");
+		Assert.True(At(2, 1).GetComponent<Block>().powerUp);
+		string first = At(2, 0).GetComponent<Block>().sprite.CurrentSprite.name;
+		Assert.Equal(first, At(2, 2).GetComponent<Block>().sprite.CurrentSprite.name);
+		Assert.Equal(GameManager.State.ORGANIZE, GameManager.instance.state);
+		Play.Type("wait 2");
+		Assert.Equal(GameManager.State.RUNNING, GameManager.instance.state);
+	}
 }
