@@ -78,7 +78,7 @@ namespace Host
 		}
 
 		/// <summary>The trophies that the stages earn, as the Trophies scene shows them.</summary>
-		static List<TrophyEnabler> Trophies(Transform parent, bool visible)
+		static List<TrophyEnabler> TrophyList(Transform parent)
 		{
 			var specs = new[]
 			{
@@ -97,7 +97,14 @@ namespace Host
 				GameObject go = Obj(specs[i].name, parent, -240 + 160 * (i % 4), 250 - 250 * (i / 4), -1);
 				TrophyEnabler trophy = go.AddComponent<TrophyEnabler>();
 				trophy.sprite = Sprite(go, art, specs[i].name.ToLower());
-				go.GetComponent<Renderer>().enabled = visible;
+				go.GetComponent<Renderer>().enabled = false;
+				go.AddComponent<BoxCollider>();
+				tk2dButton button = go.AddComponent<tk2dButton>();
+				button.targetObject = parent.root.gameObject;
+				button.messageName = "ShowTrophyRequirements";
+				button.enabled = false;
+				go.AddComponent<PulseEffectCommon>().pulse = true;
+				Sound(go, "trofeu", 1f);
 				trophy.trophyName = specs[i].name;
 				trophy.requireStars = specs[i].stars > 0;
 				trophy.starsRequired = specs[i].stars;
@@ -191,7 +198,7 @@ namespace Host
 			GameObject achievements = Obj("Achievements");
 			AchievmentEnabler enabler = achievements.AddComponent<AchievmentEnabler>();
 			GameObject list = Obj("Trophies", achievements.transform);
-			enabler.trophies = Trophies(list.transform, false);
+			enabler.trophies = TrophyList(list.transform);
 			list.SetActive(false);
 			enabler.achievmentPopUpPrefab = Asset("TrophyPopUp");
 			Sprite(enabler.achievmentPopUpPrefab, Collection("trophies", 120, 120), "trophyfirstdish");

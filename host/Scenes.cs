@@ -25,6 +25,8 @@ namespace Host
 			{ "Intro", Intro },
 			{ "MainSceneMatch3", () => GameScene(true) },
 			{ "MainScene", () => GameScene(false) },
+			{ "Ranking", Ranking },
+			{ "Trophies", Trophies },
 		};
 
 		/// <summary>Builds the named scene; false when the host has no such scene.</summary>

@@ -89,6 +89,7 @@ public class RankingManager : MonoBehaviour
 	}
 
 	public void LoadRanking (string page) {
+		StartGetRanking (page);
 	}
 	public void GoBack () {
 		if (currentPage == AvaliablePages.RANKING) {

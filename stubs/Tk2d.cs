@@ -64,7 +64,7 @@ public class tk2dTextMesh : MonoBehaviour
 	public void Commit() { shownText = text; }
 }
 
-/// <summary>On a click of its collider sends messageName to targetObject.</summary>
+/// <summary>On a click of its collider sends messageName to targetObject, with the button's object.</summary>
 public class tk2dButton : MonoBehaviour
 {
 	public GameObject targetObject;
@@ -98,7 +98,7 @@ public class tk2dButton : MonoBehaviour
 
 	void OnMouseUpAsButton()
 	{
-		if (targetObject != null && !string.IsNullOrEmpty(messageName)) targetObject.SendMessage(messageName);
+		if (targetObject != null && !string.IsNullOrEmpty(messageName)) targetObject.SendMessage(messageName, gameObject);
 		if (!string.IsNullOrEmpty(analyticsAlert)) Analytics.changeScreen(analyticsAlert);
 	}
 }

@@ -158,6 +158,10 @@ public class Match3Test
 		tk2dSprite popUp = Play.Find("TrophyPopUp(Clone)").GetComponent<tk2dSprite>();
 		Assert.Equal("trophystars30", popUp.CurrentSprite.name);
 		Assert.True(PlayerPrefs.HasKey("TrophyAchievedTrophyStars30"));
+		Play.Type("wait 0.6");
+		TrophyPopUpEffect effect = popUp.GetComponent<TrophyPopUpEffect>();
+		Assert.Equal(effect.initialPos.y + 30, popUp.transform.position.y, 1);
+		Assert.Equal(1f, popUp.color.a);
 		Play.Type("wait 3");
 		Assert.False(popUp);
 	}

@@ -143,8 +143,8 @@ namespace UnityEngine
 		{
 			Type p = m.GetParameters()[0].ParameterType;
 			object a = args[0];
-			if (a != null && !p.IsInstanceOfType(a) && a is IConvertible && typeof(IConvertible).IsAssignableFrom(p))
-				a = System.Convert.ChangeType(a, p, System.Globalization.CultureInfo.InvariantCulture);
+			if (a != null && !p.IsInstanceOfType(a))
+				a = a is IConvertible && typeof(IConvertible).IsAssignableFrom(p) ? System.Convert.ChangeType(a, p, System.Globalization.CultureInfo.InvariantCulture) : null;
 			return new[] { a };
 		}
 
