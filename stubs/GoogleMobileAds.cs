@@ -46,8 +46,6 @@ namespace GoogleMobileAds.Api
 			Runner().StartCoroutine(Next(() => { loaded = true; Fire(OnAdLoaded); }));
 		}
 
-		public bool IsLoaded() { return loaded; }
-
 		public void Show()
 		{
 			if (!loaded || destroyed) return;

@@ -70,7 +70,7 @@ public class tk2dButton : MonoBehaviour
 	public GameObject targetObject;
 	public string messageName = "";
 	public string analyticsAlert;
-	public string buttonUpSprite, buttonDownSprite, buttonPressedSprite;
+	public string buttonUpSprite, buttonDownSprite;
 	int buttonUpSpriteId = -1, buttonDownSpriteId = -1;
 
 	void Start() { UpdateSpriteIds(); }

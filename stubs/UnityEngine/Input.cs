@@ -32,7 +32,6 @@ namespace UnityEngine
 
 		public static bool GetMouseButtonDown(int button) { return button == 0 && down; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && up; }
-		public static bool GetMouseButton(int button) { return button == 0 && held; }
 		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
 
 		static GameObject UnderMouse()
