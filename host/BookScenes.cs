@@ -62,7 +62,7 @@ namespace Host
 			carousel.rightArrow = TkButton("RightArrow", go.transform, 330, -20, Collection("arrows", 60, 100, "arrow_left", "arrow_right"), "arrow_right", go, "Next");
 			carousel.myRate = Text("MyRate", go.transform, 0, 380);
 
-			GameObject book = Resources.Prefab(null, "Book");
+			GameObject book = Asset("Book");
 			Sprite(book, Collection("books", 400, 520, bookRanges.ToArray()), "1_12");
 			book.AddComponent<BoxCollider>();
 			book.AddComponent<tk2dButton>().messageName = bookMessage;
@@ -96,7 +96,6 @@ namespace Host
 			for (int i = 0; i < bookRanges.Count; i++)
 			{
 				GameObject go = TkButton("BookRef" + (i + 1), null, -150 + 100 * i, -480, Collection("bookrefs", 80, 40, "bookref"), "bookref", null, "Select");
-				go.GetComponent<tk2dButton>().targetObject = go;
 				BookRef bookRef = go.AddComponent<BookRef>();
 				bookRef.bookManager = carousel;
 				bookRef.bookImage = go.AddComponent<Image>();
@@ -121,19 +120,14 @@ namespace Host
 
 			tk2dSpriteCollectionData buttons = Collection("stage_buttons", 130, 130, "stage_button_1", "stage_button_2", "stage_button_3", "stage_button_4");
 			tk2dSpriteCollectionData hats = Collection("hats", 130, 40, "block_hats_bg_0", "block_hats_bg_1", "block_hats_bg_2", "block_hats_bg_3");
-			GameObject open = manager.stageButtonPrefab = Resources.Prefab(null, "StageButton");
-			Sprite(open, buttons, "stage_button_1");
-			open.AddComponent<BoxCollider>();
-			tk2dButton button = open.AddComponent<tk2dButton>();
-			button.targetObject = open;
-			button.messageName = "SetStage";
+			GameObject open = manager.stageButtonPrefab = TkButton(Asset("StageButton"), buttons, "stage_button_1", null, "SetStage");
 			open.AddComponent<StageButton>();
 			open.AddComponent<Animator>();
 			Sprite(Obj("StageRate", open.transform, 0, -85, -1), hats, "block_hats_bg_0");
 			Sprite(Obj("ButtonRecipe", open.transform, 0, 0, -1), Dishes(), "blockedRecipe");
 			Sprite(Obj("ButtonBg", open.transform, 0, 0, 1), buttons, "stage_button_1");
 
-			GameObject locked = manager.lockedStageButton = Resources.Prefab(null, "LockedStageButton");
+			GameObject locked = manager.lockedStageButton = Asset("LockedStageButton");
 			Sprite(locked, buttons, "stage_button_1");
 			Sprite(Obj("StageRate", locked.transform, 0, -85, -1), Collection("lock", 120, 120, "lock"), "lock");
 			return true;
@@ -147,8 +141,9 @@ namespace Host
 			go.AddComponent<RecipeBookRecipeSelect>().bookStageRangeSelect = new List<string>(bookRanges);
 			for (int i = 0; i < bookRanges.Count; i++)
 			{
-				GameObject button = TkButton("RecipeBook" + (i + 1), go.transform, -150 + 100 * i, 450, Collection("bookrefs", 80, 40, "bookref"), "bookref", null, "");
-				Object.DestroyImmediate(button.GetComponent<tk2dButton>());
+				GameObject button = Obj("RecipeBook" + (i + 1), go.transform, -150 + 100 * i, 450, -1);
+				Sprite(button, Collection("bookrefs", 80, 40, "bookref"), "bookref");
+				button.AddComponent<BoxCollider>();
 				tk2dUIItem item = button.AddComponent<tk2dUIItem>();
 				item.sendMessageTarget = go;
 				item.SendMessageOnClickMethodName = "RecipeSelect";
@@ -166,16 +161,11 @@ namespace Host
 			manager.prefixAlertGA = "/receitas";
 			manager.stageButtonsArea = Obj("Recipes", go.transform, -280, 300).transform;
 			tk2dSpriteCollectionData frames = Collection("recipe_buttons", 130, 130, "recipe_button_1", "recipe_button_2", "recipe_button_3");
-			GameObject open = manager.recipeButtonPrefab = Resources.Prefab(null, "RecipeButton");
-			Sprite(open, frames, "recipe_button_1");
-			open.AddComponent<BoxCollider>();
-			tk2dButton button = open.AddComponent<tk2dButton>();
-			button.targetObject = open;
-			button.messageName = "SetRecipe";
+			GameObject open = manager.recipeButtonPrefab = TkButton(Asset("RecipeButton"), frames, "recipe_button_1", null, "SetRecipe");
 			open.AddComponent<RecipeButton>();
 			Sprite(Obj("ButtonRecipe", open.transform, 0, 0, -1), Dishes(), "blockedRecipe");
 			Text("RecipeName", open.transform, 0, -80);
-			GameObject locked = manager.lockedRecipeButton = Resources.Prefab(null, "LockedRecipeButton");
+			GameObject locked = manager.lockedRecipeButton = Asset("LockedRecipeButton");
 			Sprite(locked, frames, "recipe_button_1");
 			Sprite(Obj("Lock", locked.transform, 0, 0, -1), Collection("lock", 120, 120, "lock"), "lock");
 

@@ -308,7 +308,6 @@ namespace Host
 		static void InGameMenu()
 		{
 			GameObject button = TkButton("ButtonMenu", null, 330, 400, Collection("buttons", 160, 70, "Menu"), "Menu", null, "MainMenu");
-			button.GetComponent<tk2dButton>().targetObject = button;
 			InGameMenu menu = button.AddComponent<InGameMenu>();
 			menu.instructions = Obj("Instructions", null, 0, 0, -80);
 			InstructionsNavigation pages = menu.instructions.AddComponent<InstructionsNavigation>();

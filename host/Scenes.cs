@@ -74,14 +74,18 @@ namespace Host
 			return mesh;
 		}
 
-		/// <summary>A 2D Toolkit sprite button whose click sends message to target.</summary>
+		/// <summary>A 2D Toolkit sprite button whose click sends message to target (to its own scripts when target is null).</summary>
 		public static GameObject TkButton(string name, Transform parent, float x, float y, tk2dSpriteCollectionData collection, string sprite, GameObject target, string message)
 		{
-			GameObject go = Obj(name, parent, x, y, -1);
+			return TkButton(Obj(name, parent, x, y, -1), collection, sprite, target, message);
+		}
+
+		static GameObject TkButton(GameObject go, tk2dSpriteCollectionData collection, string sprite, GameObject target, string message)
+		{
 			Sprite(go, collection, sprite);
 			go.AddComponent<BoxCollider>();
 			tk2dButton button = go.AddComponent<tk2dButton>();
-			button.targetObject = target;
+			button.targetObject = target ?? go;
 			button.messageName = message;
 			return go;
 		}
