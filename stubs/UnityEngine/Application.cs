@@ -10,9 +10,9 @@ using Newtonsoft.Json;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform { LinuxPlayer, Android, IPhonePlayer }
+	public enum RuntimePlatform { LinuxPlayer, Android }
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-	public enum DeviceType { Unknown, Handheld, Console, Desktop }
+	public enum DeviceType { Desktop }
 
 	public static class Application
 	{

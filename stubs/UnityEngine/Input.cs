@@ -7,7 +7,7 @@ using System.Text;
 
 namespace UnityEngine
 {
-	public enum KeyCode { None, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Mouse0 = 323 }
+	public enum KeyCode { Backspace = 8, Tab = 9, Return = 13, Mouse0 = 323 }
 
 	public static class Screen
 	{
@@ -75,7 +75,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum TextAnchor { UpperLeft, UpperCenter, MiddleCenter }
+	public enum TextAnchor { UpperLeft }
 
 	public class GUIStyle
 	{
