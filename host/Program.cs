@@ -45,7 +45,7 @@ namespace Host
 			Engine.SwitchScene(firstScene);
 		}
 
-		public static void Frames(int count) { for (int i = 0; i < count; i++) Engine.Frame(); }
+		static void Frames(int count) { for (int i = 0; i < count; i++) Engine.Frame(); }
 
 		/// <summary>Runs one typed command.</summary>
 		public static void Run(string line, TextWriter output)

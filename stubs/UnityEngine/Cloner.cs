@@ -11,7 +11,7 @@ namespace UnityEngine
 {
 	static class Cloner
 	{
-		internal static Object Clone(Object original, Transform parent)
+		internal static Object Clone(Object original)
 		{
 			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
 			Component asComponent = original as Component;

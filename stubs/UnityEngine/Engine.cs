@@ -288,7 +288,7 @@ namespace UnityEngine
 			foreach (GameObject root in roots.ToArray()) DestroyNow(root);
 			roots.Clear(); coroutines.Clear(); destroys.Clear(); invokes.Clear(); pendingWake.Clear();
 			pendingScene = null; deferDepth = 0;
-			Time.time = 0; Time.timeScale = 1; Time.frameCount = 0;
+			Time.time = 0; Time.timeScale = 1;
 			Random.Reseed();
 		}
 
@@ -296,7 +296,6 @@ namespace UnityEngine
 		public static void Frame()
 		{
 			FinishWork();
-			Time.frameCount++;
 			Time.deltaTime = FrameStep * Time.timeScale;
 			Time.time += Time.deltaTime;
 
@@ -339,7 +338,6 @@ namespace UnityEngine
 		public static float time;
 		public static float deltaTime;
 		public static float timeScale = 1f;
-		public static int frameCount;
 	}
 
 	public class YieldInstruction { }

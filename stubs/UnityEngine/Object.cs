@@ -28,10 +28,10 @@ namespace UnityEngine
 		public override int GetHashCode() { return base.GetHashCode(); }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
-		public static Object Instantiate(Object original) { return Cloner.Clone(original, null); }
+		public static Object Instantiate(Object original) { return Cloner.Clone(original); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
-			Object clone = Cloner.Clone(original, null);
+			Object clone = Cloner.Clone(original);
 			Transform t = clone is GameObject ? ((GameObject)clone).transform : ((Component)clone).transform;
 			t.position = position;
 			t.rotation = rotation;
