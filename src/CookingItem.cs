@@ -56,19 +56,17 @@ public class CookingItem : MonoBehaviour
 	{
 		currentPulseTime+=Time.deltaTime;
 		
-		// First half of the pulse: the sprite scales from 1 toward 1.4 while the flash fades.
-		// Because it divides by the whole pulse, it only gets to about 1.2 by halfway.
+		// First half of the pulse: the sprite scales from 1 to 1.4 while the flash fades.
 		if(currentPulseTime < (pulseTotalTime/2f))
 		{
-			float newScale = Mathf.Lerp(1f, 1.4f, currentPulseTime/pulseTotalTime);
+			float newScale = Mathf.Lerp(1f, 1.4f, currentPulseTime/(pulseTotalTime/2f));
 			
 			itemSprite.transform.localScale = new Vector3(newScale, newScale, 1f);
 			timerWhiteEffect.GetComponent<tk2dSprite>().color = new Color(1f, 1f, 1f, Mathf.Lerp(1f, 0f, currentPulseTime/(pulseTotalTime/2f)));			
 		}
 		else if(currentPulseTime < pulseTotalTime)
 		{
-			// Second half shrinks from 1.4 back to 1, so scale jumps at the midpoint; with 0.8 s
-			// that is 1.2 to 1.4 at 0.4 s.
+			// Second half shrinks from 1.4 back to 1.
 			float newScale = Mathf.Lerp(1.4f, 1f, (currentPulseTime - pulseTotalTime/2f)/(pulseTotalTime/2f));
 			itemSprite.transform.localScale = new Vector3(newScale, newScale, 1f);			
 		}

@@ -318,9 +318,9 @@ public void CreateWinRoutine()
     
     tempInstantiate.transform.FindChild("RecipeName").GetComponent<tk2dTextMesh>().text = Orders.instance.stageDish.name.Replace("\n", " ");
     tempInstantiate.transform.FindChild("RecipeName").GetComponent<tk2dTextMesh>().Commit();
-    // Next stage is dimmed and disabled when this run earned no stars and the next stage has no
-    // saved stars yet.
-    if (GetCurrentStarsGained() == 0 && PlayerPrefs.GetInt("Stage" + (LevelManager.StageNumber+1) + "Stars" ) == 0) {
+    // Next stage is dimmed and disabled when this run earned no stars and this stage has no saved
+    // stars yet, so the next stage is still locked.
+    if (GetCurrentStarsGained() == 0 && PlayerPrefs.GetInt("Stage" + LevelManager.StageNumber + "Stars" ) == 0) {
         tempInstantiate.transform.FindChild("NextStage").GetComponent<tk2dSprite>().color = new Color(1,1,1,0.5f);
         tempInstantiate.transform.FindChild( "NextStage" ).GetComponent<tk2dButton>().enabled = false;
     }

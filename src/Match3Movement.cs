@@ -148,7 +148,7 @@ public class Match3Movement : BlockMovementManager {
 			if (!Match3Board.instanceSon.WholeColsFilled (firstSelected.row, firstSelected.col, firstSelected.row + 1, firstSelected.col)) {
 				return;
 			}
-			if(firstSelected.row < Board.instance.rows - 1) {
+			if(firstSelected.row < Board.instance.rows) {
 				SwapBlocks(Board.instance.board[firstSelected.row + 1,firstSelected.col].GetComponent<Block>());
 			}
 		}

@@ -142,8 +142,7 @@ public class OptionsPopup : MonoBehaviour
     }
 
     public void EraseData(){
-        // The y scale of -1 tweens the confirmation popup to a mirrored size.
-        iTween.ScaleTo(confirmErasePopup, new Vector3(1, -1, 1), 0.25f);
+        iTween.ScaleTo(confirmErasePopup, new Vector3(1, 1, 1), 0.25f);
         confirmErasePopup.SetActive(true);
     }
 

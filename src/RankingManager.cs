@@ -96,6 +96,9 @@ public class RankingManager : MonoBehaviour
 			for (int i = 0; i < configuration.entries.transform.childCount; i++) {
 				Destroy (configuration.entries.transform.GetChild (i).gameObject);
 			}
+			// The next ranking opens where Start found the list.
+			initialEntriesPosition.y = minY;
+			configuration.entries.transform.position = initialEntriesPosition;
 			ShowPageMenu ();
 		} else {
 

@@ -27,9 +27,8 @@ public class TrophyEnabler : MonoBehaviour {
             sum += PlayerPrefs.GetInt("Stage" + (i+1) + "Stars");
             if (!stageRequiredAchieved)
             {
-                // This reads "Stage" + i while the sum reads i+1. Stage 1 always counts as
-                // reached.
-                if (PlayerPrefs.GetInt("Stage" + i + "Stars") > 0 && i >= stageNumber || stageNumber == 1)
+                // Stage 1 always counts as reached.
+                if (PlayerPrefs.GetInt("Stage" + (i+1) + "Stars") > 0 && i+1 >= stageNumber || stageNumber == 1)
                 {
                     stageRequiredAchieved = true;
                 }

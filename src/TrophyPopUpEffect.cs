@@ -32,10 +32,10 @@ public class TrophyPopUpEffect : MonoBehaviour {
             currentTime += Time.deltaTime;
             GetComponent<tk2dSprite>().color = new Color(1, 1, 1, Mathf.Lerp(0, 1, currentTime / timeToAppear));
             transform.position = Vector3.Lerp(initialPos, finalPos, currentTime / timeToAppear);
-            // This runs every frame until fadeIn is cleared, so the coroutine may be started more
-            // than once in that time.
+            // Once faded in, the hold starts once and the pop-up stays put until it fades out.
             if (currentTime >= timeToAppear)
             {
+                fadeIn = false;
                 StartCoroutine(WaitForFade());
             }
         }

@@ -32,7 +32,10 @@ public class ClassicTest
 		Play.Type("wait 0.1");
 		Assert.Single(Orders.instance.CookingQueue);
 		Assert.Equal(3, Screen);
-		Play.Type("wait 1.6");
+		// A new timer pulses up to 1.4 by the middle of its pulse.
+		Play.Type("wait 0.3");
+		Assert.InRange(Cooking.transform.Find("Sprite").localScale.x, 1.3f, 1.4f);
+		Play.Type("wait 1.3");
 		Assert.Equal(CookingFoodState.Raw, Cooking.CookState);
 		Play.Type("wait 6");
 		Assert.Equal(CookingFoodState.Cooked, Cooking.CookState);

@@ -73,9 +73,10 @@ public class Match3Test
 		Assert.Same(b, At(1, 1));
 		Assert.Equal(start, Play.Score);
 
-		GameObject other = At(4, 2);
-		Play.Type("click " + At(5, 2).name, "swipe up", "wait 0.3");
-		Assert.True(other.GetComponent<Block>().matched);
+		// The second-lowest row swipes down into the lowest one.
+		GameObject moving = At(4, 2);
+		Play.Type("click " + moving.name, "swipe down", "wait 0.3");
+		Assert.True(moving.GetComponent<Block>().matched);
 	}
 
 	[Fact]
@@ -124,6 +125,14 @@ public class Match3Test
 		Play.Type("click Restart");
 		Assert.Equal("MainSceneMatch3", Application.loadedLevelName);
 		Assert.Equal(20, LevelManager.StageNumber);
+
+		// A starless replay of a stage that has stars leaves the next stage open.
+		PlayerPrefs.SetInt("Stage20Stars", 3);
+		Play.Type("wait 0.1", "click Play", "wait 91");
+		screen = Play.Find("GameOverScreen(Clone)");
+		Assert.Equal(1f, screen.transform.Find("NextStage").GetComponent<tk2dSprite>().color.a);
+		Play.Type("click GameOverScreen(Clone)/NextStage");
+		Assert.Equal(21, LevelManager.StageNumber);
 	}
 
 	[Fact]
@@ -162,7 +171,9 @@ public class Match3Test
 		TrophyPopUpEffect effect = popUp.GetComponent<TrophyPopUpEffect>();
 		Assert.Equal(effect.initialPos.y + 30, popUp.transform.position.y, 1);
 		Assert.Equal(1f, popUp.color.a);
-		Play.Type("wait 3");
+		Play.Type("wait 1.2");
+		Assert.True(popUp.color.a < 1);
+		Play.Type("wait 0.5");
 		Assert.False(popUp);
 	}
 

@@ -85,5 +85,11 @@ public class RankingTest
 		Assert.True(rows[0].starsTooltip.activeSelf);
 		Play.Type("wait 3.1");
 		Assert.False(rows[0].starsTooltip.activeSelf);
+
+		// Going back after a scroll opens the next ranking at the top again.
+		Play.Type("drag Ranking 3000", "click ListBack", "click RankingAll", "wait 0.2");
+		Assert.Equal(top, entries.position.y, 1);
+		Play.Type("drag Ranking -100");
+		Assert.Equal(top, entries.position.y, 1);
 	}
 }

@@ -85,6 +85,7 @@ public class StartFlowTest
 		Play.Start("Lobby");
 		Named("Ana");
 		Play.Type("scene Lobby", "click OptionsButton", "wait 1", "click SoundButton", "click EraseButton", "wait 0.5");
+		Assert.Equal(Vector3.one, Play.Find("Options/ConfirmErase").transform.localScale);
 		Assert.Equal("Ana", PlayerPrefs.GetString("player_name"));
 		Play.Type("click YesButton", "wait 0.5");
 		Assert.False(PlayerPrefs.HasKey("player_name"));

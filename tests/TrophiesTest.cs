@@ -34,5 +34,10 @@ public class TrophiesTest
 		Assert.Equal("30 x", Play.Find("TrophyBalloon(Clone)/Content/TrophyRequirements").GetComponent<TextMesh>().text);
 		Play.Type("click CloseBalloon");
 		Assert.Throws<System.ArgumentException>(() => Play.Find("TrophyBalloon(Clone)"));
+
+		// The last stage counts: every stage at three stars shows the master trophy.
+		Assert.False(Trophy("TrophyMaster").GetComponent<Renderer>().enabled);
+		Play.Type("add Debugger stageToUnlock=39 starsToInsert=3", "scene Trophies", "wait 0.1");
+		Assert.True(Trophy("TrophyMaster").GetComponent<Renderer>().enabled);
 	}
 }
