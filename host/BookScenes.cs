@@ -110,6 +110,8 @@ namespace Host
 			LevelManager();
 			GameObject go = Obj("StageSelect");
 			StageSelectManager manager = go.AddComponent<StageSelectManager>();
+			// The scene's debug setting: GAME_DEBUG=1 draws the buttons that unlock, lock or erase.
+			manager.debug = System.Environment.GetEnvironmentVariable("GAME_DEBUG") == "1";
 			manager.selectScreen = Obj("SelectScreen", go.transform);
 			manager.rankingScreen = Obj("RankingScreen", go.transform);
 			Text("Title", manager.rankingScreen.transform, 0, 400);

@@ -39,10 +39,13 @@ namespace Host
 			return block;
 		}
 
+		/// <summary>A screen over the board and the menu button that takes the clicks falling on it.</summary>
 		static GameObject Screen(string name, string sprite, GameObject target, params string[] buttons)
 		{
 			GameObject screen = Asset(name);
+			screen.transform.localPosition = new Vector3(0, 0, -70);
 			Sprite(screen, Collection("screens", 700, 900, sprite), sprite);
+			screen.AddComponent<BoxCollider>();
 			foreach (string button in buttons)
 				TkButton(button, screen.transform, 0, 0, Collection("buttons", 160, 70, button), button, target, button);
 			return screen;
@@ -319,7 +322,6 @@ namespace Host
 			menu.instructions.SetActive(false);
 
 			GameObject panel = menu.menuPrefab = Screen("PauseMenu", "pause_menu", null);
-			panel.transform.localPosition = new Vector3(0, 0, -70);
 			InGameMenu own = panel.AddComponent<InGameMenu>();
 			Text("RecipeName", panel.transform, 0, 350);
 			own.stage = Text("StageNumber", panel.transform, 0, 250);

@@ -83,6 +83,28 @@ public class BooksTest
 	}
 
 	[Fact]
+	public void GameDebugDrawsStageSelectsButtonsThatUnlockLockAndErase()
+	{
+		Play.Start("Lobby");
+		PlayerPrefs.SetString("InitialRange", "1");
+		PlayerPrefs.SetString("FinalRange", "12");
+		Play.Type("scene StageSelect", "wait 0.1");
+		Assert.Empty(GUI.drawn);
+		System.Environment.SetEnvironmentVariable("GAME_DEBUG", "1");
+		try
+		{
+			Play.Type("scene StageSelect", "wait 0.1", "gui Desbloquear Todas", "scene StageSelect", "wait 0.1");
+			Assert.Equal(12, Play.All<StageButton>().Length);
+			Assert.Equal("36", Play.Find("RateMine").GetComponent<tk2dTextMesh>().shownText);
+			Play.Type("gui Bloquear Todas", "scene StageSelect", "wait 0.1");
+			Assert.Single(Play.All<StageButton>());
+			Play.Type("gui Deletar Player Prefs");
+			Assert.Empty(PlayerPrefs.All());
+		}
+		finally { System.Environment.SetEnvironmentVariable("GAME_DEBUG", null); }
+	}
+
+	[Fact]
 	public void TheRecipeBookOpensUnlockedRecipesWrapsAndSavesTheImage()
 	{
 		string folder = Play.Start("Lobby");

@@ -31,6 +31,18 @@ public class EngineJobsTest
 	}
 
 	[Fact]
+	public void AButtonTakesTheReleaseAnywhereOnItWhileShowingItsPressedPicture()
+	{
+		Play.Start("Lobby");
+		PlayerPrefs.SetString("player_name", "Ana");
+		// 65 px right of the Options button's centre, inside its 160 px width.
+		Play.Type("scene Lobby", "tap 749 962", "wait 1");
+		Assert.True(Play.Find("Options/OptionsPopup").activeSelf);
+		Play.Type("tap 20 20", "wait 1.5");
+		Assert.False(Play.Find("Options").transform.Find("OptionsPopup").gameObject.activeSelf);
+	}
+
+	[Fact]
 	public void TabShowsAndHidesTheDebugConsole()
 	{
 		Play.Start("Lobby");

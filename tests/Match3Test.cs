@@ -122,6 +122,9 @@ public class Match3Test
 		Play.Type("wait 10");
 		GameObject screen = Play.Find("GameOverScreen(Clone)");
 		Assert.Equal(0.5f, screen.transform.Find("NextStage").GetComponent<tk2dSprite>().color.a);
+		// The end screen takes the clicks that fall on it: the menu button behind it opens nothing.
+		Play.Type("click ButtonMenu");
+		Assert.Equal(GameManager.State.ENDED, GameManager.instance.state);
 		Play.Type("click Restart");
 		Assert.Equal("MainSceneMatch3", Application.loadedLevelName);
 		Assert.Equal(20, LevelManager.StageNumber);
@@ -184,6 +187,9 @@ public class Match3Test
 		PlayerPrefs.SetInt("Stage20Score", 1520);
 		PlayerPrefs.SetFloat("Stage20Time", 125);
 		Play.Type("click Play", "wait 1", "click ButtonMenu");
+		// The menu takes the clicks that fall on it, so the board behind it selects nothing.
+		Play.Type("click " + At(1, 0).name);
+		Assert.Null(BlockMovementManager.instance.firstSelected);
 		tk2dTextMesh clock = Play.Find("Time").GetComponent<tk2dTextMesh>();
 		string paused = clock.shownText;
 		Play.Type("wait 3");

@@ -41,7 +41,8 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled = true;
-		/// <summary>Size in world units at scale 1; zero takes the size of the object's art.</summary>
+		/// <summary>Size in world units at scale 1, the art's when the collider was added; zero takes
+		/// the size of the object's art.</summary>
 		public Vector2 size;
 
 		public Bounds bounds

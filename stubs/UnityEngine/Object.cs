@@ -87,6 +87,10 @@ namespace UnityEngine
 			Component c = (Component)Activator.CreateInstance(type);
 			c.owner = this;
 			components.Add(c);
+			// A collider keeps the size of the object's art when it is added, as the engine's box
+			// collider does, whatever picture the object shows later.
+			ISized art = components.OfType<ISized>().FirstOrDefault();
+			if (c is Collider && art != null) ((Collider)c).size = art.Size;
 			Engine.Created(c);
 			return c;
 		}
