@@ -132,8 +132,8 @@ namespace Host
 
 			GameObject gmObject = Obj("GameManager");
 			GameManager gm = gmObject.AddComponent<GameManager>();
-			// The match-3 clock starts when the intro is closed; the classic one after a lead-in
-			// in which the board's runs are broken up.
+			// The clock starts when the intro is closed; in the classic stages the board's runs are
+			// broken up behind the intro, where time stands still, in the lead-in (ORGANIZE).
 			gm.state = match3 ? GameManager.State.LOADING : GameManager.State.ORGANIZE;
 			gm.timePassed = 2f;
 			gm.timeText = Text("Time", null, 300, 480);

@@ -89,7 +89,8 @@ public partial class Board : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The stage ingredient the board now holds fewest of.
+	/// The stage ingredient the board now holds fewest of, other than that of the run that
+	/// OrganizeManager is breaking up.
 	/// </summary>
 	public string GetScarceIngredient() {
 		string scarce = null;
@@ -98,6 +99,9 @@ public partial class Board : MonoBehaviour
 			foreach (string ingredient in recipe.ingredients) {
 				// Blazing ingredients sit on the board under their blazable sprite.
 				string sprite = OrdersMatch3.instanceSon.GetBlazableName(ingredient);
+				if (sprite == OrganizeManager.instance.lastIngredient.spriteName) {
+					continue;
+				}
 				int count = 0;
 				foreach (GameObject block in board) {
 					if (block && block.GetComponent<Block>().sprite.GetCurrentSpriteDef().name == sprite) {
@@ -129,8 +133,11 @@ public partial class Board : MonoBehaviour
 		if (ingredient == "phosphorus") {
 			return;
 		}
-		// The classic stages collect the ingredients of the current recipe step.
+		// The classic stages score the recipe steps and the cooked dishes, not the lines: the line
+		// points that the match started are dropped, and the match collects the ingredients of the
+		// current recipe step.
 		if (!LevelManager.instance.match3Game) {
+			OrdersMatch3.instanceSon.StopCoroutine("WaitToClearMatches");
 			Orders.instance.CollectIngredient(OrdersMatch3.instanceSon.GetBlazingName(ingredient));
 		}
 		GameObject effect = (GameObject)Instantiate(clearEffectPrefab, new Vector3(point.x, point.y, transform.position.z - 10), Quaternion.identity);

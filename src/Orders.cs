@@ -436,6 +436,17 @@ public class Orders : MonoBehaviour {
         // The new step is shown before the block types are rebuilt and the board is re-sorted.
         CreateNewReceipt(currentDish);
         RebuildLevelBlocks();
+        StartCoroutine(ReSortWhenBoardFilled());
+    }
+
+    /// <summary>
+    /// The matched blocks are still going and the columns above them falling when the step
+    /// changes, so the board is re-sorted once it is whole again, as its own reshuffle waits for.
+    /// </summary>
+    IEnumerator ReSortWhenBoardFilled() {
+        while (!Match3Board.instanceSon.WholeBoardFilled()) {
+            yield return null;
+        }
         Match3Board.instanceSon.ReSortBoard();
     }
 
@@ -589,6 +600,8 @@ public class Orders : MonoBehaviour {
 
     internal void ShowIntroRecipesScreen() {
         introScreenDisplay.SetActive(true);
+        // Time stands still behind the intro until Close sets it back to 1.
+        Time.timeScale = 0;
 
         int rowIndex = 0;
         GameObject DishBlock = Instantiate(Resources.Load("Prefab/Core/DishBlockDisplay"), this.introScreenRecipeCurPos.position, Quaternion.identity) as GameObject;

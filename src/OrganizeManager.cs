@@ -66,6 +66,7 @@ public class OrganizeManager : MonoBehaviour {
                     
                     ChangeBlock(row, col);
                     matchCount = 0;
+                    matchedBlocks = new List<IngredientBlock>();
                 }
             }
             
@@ -102,7 +103,8 @@ public class OrganizeManager : MonoBehaviour {
         // This runs every frame in ORGANIZE state, so runs can change within the same frame and on
         // later frames.
         if (GameManager.instance.state == GameManager.State.ORGANIZE) {
-            for (int row = 0; row < Board.instance.rows; row++) {
+            // Row 0 is the hidden spawn row; the visible rows are 1 to rows.
+            for (int row = 1; row <= Board.instance.rows; row++) {
                 for (int col = 0; col < Board.instance.cols; col++) {
                     CheckIngredients(row, col);
                 }
@@ -111,16 +113,18 @@ public class OrganizeManager : MonoBehaviour {
                 // in the second pass.
                 lastIngredient = new IngredientBlock() { spriteName = string.Empty, row = 0, col = 0, block = null };
 				matchCount = 0;
+				matchedBlocks = new List<IngredientBlock>();
 
             }
             
             for (int col = 0; col < Board.instance.cols; col++) {
-                for (int row = 0; row < Board.instance.rows; row++) {
+                for (int row = 1; row <= Board.instance.rows; row++) {
                     CheckIngredients(row, col);    
                 }
                 
                 lastIngredient = new IngredientBlock() { spriteName = string.Empty, row = 0, col = 0, block = null };
 				matchCount = 0;
+				matchedBlocks = new List<IngredientBlock>();
             }
         }
 	}

@@ -49,11 +49,10 @@ public class ClassicTest
 		Play.Type("wait 2");
 		Assert.Equal("00:57", Clock);
 
-		int worth = Orders.instance.recipeScoreWorth;
-		Assert.Equal(45, worth);
-		int expected = Play.Score >= worth * 5 ? 3 : Play.Score >= worth * 2.5f ? 2 : Play.Score >= worth * 0.625f ? 1 : 0;
-		Assert.True(expected >= 1);
-		Assert.Equal(expected, GameManager.instance.GetCurrentStarsGained());
+		// Only the classic flow scores: the finished dish and its release, not the lines.
+		Assert.Equal(3 * 10 + 3 * 10 * 0.5f, Play.Score);
+		Assert.Equal(45, Orders.instance.recipeScoreWorth);
+		Assert.Equal(1, GameManager.instance.GetCurrentStarsGained());
 	}
 
 	[Fact]
@@ -69,9 +68,14 @@ public class ClassicTest
 		Assert.Equal(1, Orders.instance.currentReceiptStage);
 		Assert.Equal("Etapas: 2/2", Play.Find("DishBlock(Clone)/RecipeStage").GetComponent<tk2dTextMesh>().shownText);
 		Assert.Equal(new[] { "ingredient_manteiga", "ingredient_ovos" }, Orders.instance.currentBlocks.Select(b => b.name));
-		Assert.Equal(start + 2 * 10 + 2 * 10, Play.Score);
+		Assert.Equal(start + 2 * 10, Play.Score);
 		Assert.Equal(6, Screen);
 		Assert.Empty(Orders.instance.CookingQueue);
+		// The new step re-sorts the whole board once its columns have refilled.
+		Play.Settle();
+		Play.Type("wait 0.1");
+		Assert.True(Play.Find("Board/Shuffle").activeSelf);
+		Assert.False(Match3Board.instanceSon.firstSort);
 		Play.Type("tap 10 10", "wait 0.1");
 		Play.Arrange(new[] { "UUUAF", "MMMFA", "AFAUM", "FAFMU", "AUMAF" }, dish);
 		Play.Type("wait 0.1");
@@ -110,18 +114,35 @@ public class ClassicTest
 		Assert.Equal(before, Play.Score);
 	}
 
-	[Fact]
-	public void TheLeadInBreaksUpRunsOnTheBoardBeforeTheClockStarts()
+	/// <summary>Runs of three of one ingredient on the visible rows, as the player sees them.</summary>
+	static int ReadyMadeLines()
 	{
-		Play.Stage(3);
-		Assert.Equal(GameManager.State.ORGANIZE, GameManager.instance.state);
-		Play.Arrange(new[] { "FUMFU", "AAAMF", "UMFUM", "MFUMF", "FUMFU" }, "macarrao", "tomate", "queijo_ralado", "oregano");
-		Play.Type("wait 0.1");
-		Assert.True(At(2, 1).GetComponent<Block>().powerUp);
-		string first = At(2, 0).GetComponent<Block>().sprite.CurrentSprite.name;
-		Assert.Equal(first, At(2, 2).GetComponent<Block>().sprite.CurrentSprite.name);
-		Assert.Equal(GameManager.State.ORGANIZE, GameManager.instance.state);
+		Board board = Board.instance;
+		System.Func<int, int, string> at = (row, col) => board.board[row, col].GetComponent<Block>().sprite.CurrentSprite.name;
+		int lines = 0;
+		for (int row = 1; row <= board.rows; row++)
+			for (int col = 0; col < board.cols; col++)
+			{
+				if (at(row, col) == "usellessIngredient") continue;
+				if (col + 2 < board.cols && at(row, col + 1) == at(row, col) && at(row, col + 2) == at(row, col)) lines++;
+				if (row + 2 <= board.rows && at(row + 1, col) == at(row, col) && at(row + 2, col) == at(row, col)) lines++;
+			}
+		return lines;
+	}
+
+	[Fact]
+	public void BehindTheIntroTheLeadInBreaksUpTheBoardsRunsAndNothingRunsUntilPlay()
+	{
+		// This board's fill holds runs in the rows and columns, the bottom row among them.
+		Play.Stage(1, seed: 33);
 		Play.Type("wait 2");
+		Assert.Equal(GameManager.State.ORGANIZE, GameManager.instance.state);
+		Assert.Equal("01:00", Clock);
+		Assert.Contains(Board.instance.board.Cast<GameObject>(), b => b.GetComponent<Block>().powerUp);
+		Assert.Equal(0, ReadyMadeLines());
+		Play.Type("click Play", "wait 1");
 		Assert.Equal(GameManager.State.RUNNING, GameManager.instance.state);
+		Assert.Equal("", Orders.instance.currentReceipt);
+		Assert.Equal(0, Play.Score);
 	}
 }

@@ -7,11 +7,14 @@ using Xunit;
 /// <summary>Starts the host on a scene with a fresh preferences folder, and types commands into it.</summary>
 public static class Play
 {
-	public static string Start(string scene)
+	public static string Start(string scene, int seed = 7)
 	{
 		string folder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 		Environment.SetEnvironmentVariable("GAME_DATA_PATH", folder);
-		Environment.SetEnvironmentVariable("GAME_RANDOM_SEED", "7");
+		Environment.SetEnvironmentVariable("GAME_RANDOM_SEED", seed.ToString());
+		// The game's anti-hack draws its multiplier once a process, at its first stage: drawn here,
+		// before the seed, every test's board is the same whatever ran before it.
+		System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Telvovo.AntiHack.AntiHackManager).TypeHandle);
 		Host.Program.Start(scene);
 		return folder;
 	}
@@ -27,9 +30,9 @@ public static class Play
 	public static GameObject Find(string name) { return Host.Program.Find(name); }
 
 	/// <summary>Opens a stage from StageSelect, the stages before it unlocked with one star each.</summary>
-	public static string Stage(int stage, int stars = 1)
+	public static string Stage(int stage, int stars = 1, int seed = 7)
 	{
-		string folder = Start("Lobby");
+		string folder = Start("Lobby", seed);
 		PlayerPrefs.SetString("player_name", "Ana");
 		int[] firsts = { 1, 13, 19, 31, 40 };
 		int book = Array.FindLastIndex(firsts, f => f <= stage);

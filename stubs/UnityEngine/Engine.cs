@@ -301,12 +301,15 @@ namespace UnityEngine
 
 			Input.DeliverMouse();
 
-			foreach (MonoBehaviour mb in Scripts(null).ToArray())
-				if (!mb.started && mb.awoken && !mb.destroyed && mb.isActiveAndEnabled)
-				{
-					mb.started = true;
-					Call(mb, "Start", null);
-				}
+			// Scripts created or enabled by a Start start in the same pass, before this frame's Update.
+			MonoBehaviour[] starting;
+			while ((starting = Scripts(null).Where(mb => !mb.started && mb.awoken && !mb.destroyed && mb.isActiveAndEnabled).ToArray()).Length > 0)
+				foreach (MonoBehaviour mb in starting)
+					if (!mb.started && !mb.destroyed && mb.isActiveAndEnabled)
+					{
+						mb.started = true;
+						Call(mb, "Start", null);
+					}
 			foreach (MonoBehaviour mb in Scripts(null).ToArray())
 				if (mb.started && !mb.destroyed && mb.isActiveAndEnabled) Call(mb, "Update", null);
 
