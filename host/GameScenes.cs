@@ -40,21 +40,19 @@ namespace Host
 		}
 
 		/// <summary>A screen over the board and the menu button that takes the clicks falling on it.</summary>
-		static GameObject Screen(string name, string sprite, GameObject target, params string[] buttons)
+		static GameObject Screen(string name, string sprite)
 		{
 			GameObject screen = Asset(name);
 			screen.transform.localPosition = new Vector3(0, 0, -70);
 			Sprite(screen, Collection("screens", 700, 900, sprite), sprite);
 			screen.AddComponent<BoxCollider>();
-			foreach (string button in buttons)
-				TkButton(button, screen.transform, 0, 0, Collection("buttons", 160, 70, button), button, target, button);
 			return screen;
 		}
 
 		/// <summary>The winner or game-over screen: the dish pulsing in, then the stars of the run.</summary>
 		static GameObject EndScreen(string name, GameObject gameManager, bool winner)
 		{
-			GameObject screen = Screen(name, name.ToLower(), gameManager);
+			GameObject screen = Screen(name, name.ToLower());
 			Text("RecipeName", screen.transform, 0, 350);
 			WinnerScreenRate rate = screen.AddComponent<WinnerScreenRate>();
 			GameObject dish = Obj("Dish", screen.transform, 0, 150, -1);
@@ -143,7 +141,7 @@ namespace Host
 			gm.countdownSound = Sound(gmObject, "countdown", 10f);
 			gm.winnerScreenPrefab = EndScreen("WinnerScreen", gmObject, true);
 			gm.gameOverPrefab = EndScreen("GameOverScreen", gmObject, false);
-			GameObject unlocked = gm.unlockedStagePrefab = Screen("UnlockedStage", "unlocked_stage", gmObject);
+			GameObject unlocked = gm.unlockedStagePrefab = Screen("UnlockedStage", "unlocked_stage");
 			TkButton("Fade", unlocked.transform, 0, -300, Collection("buttons", 160, 70, "Fade"), "Fade", null, "CloseUnlockedScreen");
 			Text("RecipeName", unlocked.transform, 0, 300);
 			Sprite(Obj("RecipeImage", unlocked.transform, 0, 100, -1), Dishes(), "blockedRecipe");
@@ -321,7 +319,7 @@ namespace Host
 			TkButton("CloseInstructions", menu.instructions.transform, 250, 350, Collection("buttons", 160, 70, "Close"), "Close", button, "CloseInstructions");
 			menu.instructions.SetActive(false);
 
-			GameObject panel = menu.menuPrefab = Screen("PauseMenu", "pause_menu", null);
+			GameObject panel = menu.menuPrefab = Screen("PauseMenu", "pause_menu");
 			InGameMenu own = panel.AddComponent<InGameMenu>();
 			Text("RecipeName", panel.transform, 0, 350);
 			own.stage = Text("StageNumber", panel.transform, 0, 250);

@@ -41,19 +41,14 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled = true;
-		/// <summary>Size in world units at scale 1, the art's when the collider was added; zero takes
-		/// the size of the object's art.</summary>
+		/// <summary>Size in world units at scale 1: the art's when the collider was added, unless the
+		/// scene sets it.</summary>
 		public Vector2 size;
 
 		public Bounds bounds
 		{
 			get
 			{
-				if (size == Vector2.zero)
-				{
-					Renderer r = GetComponent<Renderer>();
-					if (r != null) return r.bounds;
-				}
 				Vector3 scale = transform.lossyScale;
 				return new Bounds(transform.position, new Vector3(Math.Abs(size.x * scale.x), Math.Abs(size.y * scale.y), 0));
 			}
