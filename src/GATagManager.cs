@@ -53,8 +53,10 @@ public class GATagManager : MonoBehaviour
 			book = 1;
 		} else if (stage <= 18){
 			book = 2;
-		} else {
+		} else if (stage <= 30){
 			book = 3;
+		} else {
+			book = 4;
 		}
 
 		return book;

@@ -71,8 +71,7 @@ public class LevelManager : MonoBehaviour {
 
         PlayerPrefs.SetString("selectedStage", "stage_" + StageNumber);
 
-        // Picks the book page range for the new stage; numbers above 30 leave the previous range
-        // in place.
+        // Picks the book page range for the new stage.
         if (StageNumber >= 1 && StageNumber <= 12) {
 
             //alterando a pagina do Book
@@ -90,6 +89,11 @@ public class LevelManager : MonoBehaviour {
             PlayerPrefs.SetString("InitialRange", "19");
             PlayerPrefs.SetString("FinalRange", "30");
             PlayerPrefs.SetInt("CurrentBook", 2);
+        } else if (StageNumber >= 31 && StageNumber <= 39) {
+            //alterando a pagina do Book
+            PlayerPrefs.SetString("InitialRange", "31");
+            PlayerPrefs.SetString("FinalRange", "39");
+            PlayerPrefs.SetInt("CurrentBook", 3);
         }
     }
 

@@ -113,7 +113,7 @@ public class Match3Test
 	[Fact]
 	public void TheClockPulsesInItsLastSecondsAndTheStageEndsOnAGameOverWithoutStars()
 	{
-		Play.Stage(20);
+		Play.Stage(30);
 		Play.Type("click Play", "wait 79");
 		Assert.False(Play.Find("Time").GetComponent<PulseEffectNormalObjects>().enabled);
 		Play.Type("wait 2");
@@ -127,15 +127,18 @@ public class Match3Test
 		Assert.Equal(GameManager.State.ENDED, GameManager.instance.state);
 		Play.Type("click Restart");
 		Assert.Equal("MainSceneMatch3", Application.loadedLevelName);
-		Assert.Equal(20, LevelManager.StageNumber);
+		Assert.Equal(30, LevelManager.StageNumber);
 
 		// A starless replay of a stage that has stars leaves the next stage open.
-		PlayerPrefs.SetInt("Stage20Stars", 3);
+		PlayerPrefs.SetInt("Stage30Stars", 3);
 		Play.Type("wait 0.1", "click Play", "wait 91");
 		screen = Play.Find("GameOverScreen(Clone)");
 		Assert.Equal(1f, screen.transform.Find("NextStage").GetComponent<tk2dSprite>().color.a);
-		Play.Type("click GameOverScreen(Clone)/NextStage");
-		Assert.Equal(21, LevelManager.StageNumber);
+		// The next stage is in the fourth book: its analytics name it, and the lobby's carousel and StageSelect then open it.
+		Assert.Contains("Analytics screen: /jogar/livro-4/receita-31/jogo", Play.Type("click GameOverScreen(Clone)/NextStage", "wait 0.1"));
+		Assert.Equal(31, LevelManager.StageNumber);
+		Assert.Equal(new[] { "31", "39" }, new[] { PlayerPrefs.GetString("InitialRange"), PlayerPrefs.GetString("FinalRange") });
+		Assert.Equal(3, PlayerPrefs.GetInt("CurrentBook"));
 	}
 
 	[Fact]

@@ -19,11 +19,14 @@ public static class Play
 		return folder;
 	}
 
-	/// <summary>Runs the commands, one a line, and gives back what they printed.</summary>
+	/// <summary>Runs the commands, one a line, and gives back what they and the game's log printed.</summary>
 	public static string Type(params string[] commands)
 	{
 		StringWriter output = new StringWriter();
-		foreach (string line in commands) Host.Program.Run(line, output);
+		TextWriter console = Console.Out;
+		Console.SetOut(output);
+		try { foreach (string line in commands) Host.Program.Run(line, output); }
+		finally { Console.SetOut(console); }
 		return output.ToString();
 	}
 
