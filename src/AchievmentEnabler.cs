@@ -12,6 +12,10 @@ public class AchievmentEnabler : MonoBehaviour {
     /// Stars saved for every stage at start, read from the "StageNStars" keys numbered from 1.
     /// </summary>
     public int myStars;
+    /// <summary>
+    /// Stars saved for the stage being played, already counted in myStars.
+    /// </summary>
+    int stageStars;
     GameObject currentScreen;
 
 	// Use this for initialization
@@ -20,6 +24,7 @@ public class AchievmentEnabler : MonoBehaviour {
         {
             myStars += PlayerPrefs.GetInt("Stage" + (i+1) + "Stars");
         }
+        stageStars = PlayerPrefs.GetInt("Stage" + LevelManager.StageNumber + "Stars");
 	}
 	
 	// Update is called once per frame
@@ -27,9 +32,10 @@ public class AchievmentEnabler : MonoBehaviour {
         // Trophies are only checked inside the two gameplay scenes.
         if (Application.loadedLevelName == "MainScene" || Application.loadedLevelName == "MainSceneMatch3")
         {
-            // Stars gained in the current stage are added to the saved total, so a trophy can be
-            // reached before they are saved.
+            // Stars gained in the current stage beyond its saved ones are added to the saved total,
+            // so a trophy can be reached before they are saved.
             int stars = GameManager.instance.GetCurrentStarsGained();
+            int totalStars = myStars + Mathf.Max(0, stars - stageStars);
             foreach (TrophyEnabler trophy in trophies)
             {
                 // The "TrophyAchieved" key makes each trophy pop up at most once; it is keyed by
@@ -40,7 +46,7 @@ public class AchievmentEnabler : MonoBehaviour {
                     // exactly the stage named by stageNumber.
                     if (trophy.requireStars && trophy.requireStageUnlocked)
                     {
-                        if (trophy.starsRequired <= myStars + stars)
+                        if (trophy.starsRequired <= totalStars)
                         {
                             if (trophy.stageNumber == LevelManager.StageNumber)
                             {
@@ -49,7 +55,7 @@ public class AchievmentEnabler : MonoBehaviour {
                             }
                         }
                     }
-                    else if (trophy.requireStars && trophy.starsRequired <= myStars + stars || trophy.requireStageUnlocked && (trophy.stageNumber == LevelManager.StageNumber && stars > 0))
+                    else if (trophy.requireStars && trophy.starsRequired <= totalStars || trophy.requireStageUnlocked && (trophy.stageNumber == LevelManager.StageNumber && stars > 0))
                     {
                         CreatePopUp(trophy);
                         PlayerPrefs.SetInt("TrophyAchieved" + trophy.name, 1);

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Selection and swap state shared by the board movement scripts. The subclass sets instance in
-/// its Awake; match checks are allowed until a swap turns them off.
+/// its Awake; match checks are off while a swap rewrites the grid.
 /// </summary>
 public class BlockMovementManager : MonoBehaviour {
 	public static BlockMovementManager instance;

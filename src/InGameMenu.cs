@@ -10,6 +10,8 @@ public class InGameMenu : MonoBehaviour {
     
     public bool playOnResume = false;
     
+    public GameManager.State stateOnResume;
+    
     public tk2dTextMesh stage;
     public tk2dTextMesh score;
     public tk2dTextMesh time;
@@ -34,6 +36,8 @@ public class InGameMenu : MonoBehaviour {
             
             // A timeScale of 0 stops time-driven play until Resume or GoToLobby puts it back to 1.
             Time.timeScale = 0;
+            // Resume goes back to the state the game was in, lead-in or ended ones included.
+            stateOnResume = GameManager.instance.state;
             GameManager.instance.state = GameManager.State.PAUSED;
 
             GATagManager.instance.PauseCall();
@@ -73,13 +77,14 @@ public class InGameMenu : MonoBehaviour {
     
     public void Resume() {
         // Runs on the spawned menu, so it reaches the pause state kept on the "ButtonMenu" object.
-        Destroy(GameObject.Find("ButtonMenu").GetComponent<InGameMenu>().currentMenu);
+        InGameMenu menuButton = GameObject.Find("ButtonMenu").GetComponent<InGameMenu>();
+        Destroy(menuButton.currentMenu);
         Time.timeScale = 1;
-        if (playOnResume) {
+        if (menuButton.playOnResume) {
             Orders.instance.GetComponent<AudioSource>().Play();
         }
         
-        GameManager.instance.state = GameManager.State.RUNNING;
+        GameManager.instance.state = menuButton.stateOnResume;
     }
     
     public void GoToLobby() {

@@ -172,6 +172,7 @@ public class IngredientObject : ScriptableObject
 		BLAZING
 	}
 
+	[SerializeField]
 	private Ingredient m_ingredient;
 	[SerializeField]
 	private Type m_type;

@@ -262,8 +262,8 @@ public class Match3Movement : BlockMovementManager {
 	}
 
 	/// <summary>
-	/// Clears both swap flags so a new selection is accepted; both blocks must still be non-null
-	/// here.
+	/// Clears both swap flags so a new selection is accepted, and allows match checks again; both
+	/// blocks must still be non-null here.
 	/// </summary>
 	private void ResetSelection() {
 		firstSelected.GetComponent<BlockMatch3> ().swaping = false;
@@ -273,6 +273,7 @@ public class Match3Movement : BlockMovementManager {
 
 		secondSelected.selected = false;
 		secondSelected = null;
+		canCheckForMatch = true;
 		canPlayAnim = false;
 		swapBlockAnim = false;
 		endedFirstAnim = false;

@@ -263,7 +263,7 @@ public class Orders : MonoBehaviour {
     }
 
     /// <summary>
-    /// The Update BUILD state calls this again, which makes a fresh DishBlock each time.
+    /// The Update BUILD state calls this again, which replaces the DishBlock with a fresh one.
     /// </summary>
     void BuildBoard() {
         PopulateInitialDishes();
@@ -294,6 +294,9 @@ public class Orders : MonoBehaviour {
     }
 
     public void PopulateInitialDishes() {
+        if (currentDish != null) {
+            Destroy(currentDish.DishBlock);
+        }
         currentDish = new ActiveRecipeStage();
 
         // currentReceiptStage must be a valid index into recipes; an empty recipe list throws
@@ -311,6 +314,7 @@ public class Orders : MonoBehaviour {
 
     void PopulateActiveDish(float blockWidth, float blockHeight ) {
         GameObject DishBlock = Instantiate(Resources.Load("Prefab/Core/DishBlock"), this.initialPosition.position, initialPosition.transform.rotation) as GameObject;
+        currentDish.DishBlock = DishBlock;
 
         DishBlock.transform.FindChild("Image").GetComponent<tk2dSprite>().SetSprite(stageDish.spriteName);
         DishBlock.transform.FindChild("Name").GetComponent<tk2dTextMesh>().text = stageDish.name;
@@ -620,9 +624,9 @@ public class Orders : MonoBehaviour {
         float ingredientWidth = ingredientBlockDisplayPrefab.GetComponent<Renderer>().bounds.size.x;
         float ingredientHeight = ingredientBlockDisplayPrefab.GetComponent<Renderer>().bounds.size.y;
 
-        // Centers the recipe rows on the anchor vertically; the first row is half the total height
-        // above it.
-        float yFirstPos = bottomPos.y + (((stageDish.recipes.Count * ingredientHeight) + (stageDish.recipes.Count - 1) * spacingBetweenIngredientLines) / 2);
+        // Centers the recipe rows on the anchor vertically; the first row's centre is half the
+        // total height above it, less half a block.
+        float yFirstPos = bottomPos.y + (((stageDish.recipes.Count * ingredientHeight) + (stageDish.recipes.Count - 1) * spacingBetweenIngredientLines) / 2) - ingredientHeight / 2;
 
         foreach (Recipe re in stageDish.recipes) {
             // Centers each row on the anchor horizontally, then moves half a block right because

@@ -121,6 +121,9 @@ public class OrdersMatch3 : Orders{
 	}
 
 	public void PopulateInitialDishes(){
+		if (currentDish != null) {
+			Destroy (currentDish.DishBlock);
+		}
 		currentDish = new Orders.ActiveRecipeStage ();
 		currentDish.recipe = stageDish.recipes [currentReceiptStage];
 		PopulateActiveDish (blockWidth, blockHeight);
@@ -130,6 +133,7 @@ public class OrdersMatch3 : Orders{
 
 	private void PopulateActiveDish(float blockWidth, float blockHeight) {
 		GameObject currentDishBlock = Instantiate (Resources.Load ("Prefab/Core/DishBlock"), initialPosition.position, initialPosition.transform.rotation) as GameObject;
+		currentDish.DishBlock = currentDishBlock;
 		currentDishBlock.transform.FindChild ("Image").GetComponent<tk2dSprite> ().SetSprite (stageDish.spriteName);
 		currentDishBlock.transform.FindChild ("Name").GetComponent<tk2dTextMesh> ().text = stageDish.name;
 		currentDishBlock.transform.FindChild ("Name").GetComponent<tk2dTextMesh> ().Commit ();

@@ -81,7 +81,9 @@ public class RankingManager : MonoBehaviour
 		}
 
 		configuration.entries.transform.position = finalPosition;
-		RankingEntry.allEntries[0].CancelAll ();
+		if (RankingEntry.allEntries.Count > 0) {
+			RankingEntry.allEntries[0].CancelAll ();
+		}
 	}
 	void Start () {
 		initialEntriesPosition = configuration.entries.transform.position;

@@ -76,6 +76,8 @@ public class SaveImageManager : MonoBehaviour {
         catch (Exception e)
         {
             DebugConsole.Append(e.Message);
+            // Nothing was written, so there is no file for the media scan to find.
+            yield break;
         }
 
         if (Application.platform == RuntimePlatform.Android)

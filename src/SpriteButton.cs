@@ -151,7 +151,14 @@ public class SpriteButton : MonoBehaviour
 				onClick.target.SendMessage (onClick.message);
 				break;
 		case 1:
-			onClick.target.SendMessage(onClick.message, onClick.sendParams[0].value);
+			// The value is kept as text and sent as the type its receiver takes.
+			object value = onClick.sendParams[0].value;
+			if (onClick.sendParams[0].type == ButtonEvent.ButtonEventParam.Type.INT) {
+				value = int.Parse(onClick.sendParams[0].value);
+			} else if (onClick.sendParams[0].type == ButtonEvent.ButtonEventParam.Type.FLOAT) {
+				value = float.Parse(onClick.sendParams[0].value, System.Globalization.CultureInfo.InvariantCulture);
+			}
+			onClick.target.SendMessage(onClick.message, value);
 			break;
 
 		}

@@ -109,7 +109,7 @@ public class StageSelectManager : MonoBehaviour
             }
 
             // Makes the unpressed sprite match the random one on unlocked buttons.
-            if (PlayerPrefs.GetInt("Stage" + i + "Stars") != 0)
+            if (PlayerPrefs.GetInt("Stage" + i + "Stars") != 0 || i == initialRange - 1)
             {
                 stageButton.GetComponent<tk2dButton>().buttonUpSprite = stageButton.GetComponent<tk2dSprite>().CurrentSprite.name;
                 stageButton.GetComponent<tk2dButton>().UpdateSpriteIds();

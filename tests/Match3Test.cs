@@ -181,6 +181,16 @@ public class Match3Test
 		Assert.True(popUp.color.a < 1);
 		Play.Type("wait 0.5");
 		Assert.False(popUp);
+
+		// A replay adds only the stars above the stage's saved ones: 29 saved, three of them stage 20's.
+		Play.Stage(20);
+		for (int i = 1; i <= 7; i++) PlayerPrefs.SetInt("Stage" + i + "Stars", 2);
+		PlayerPrefs.SetInt("Stage20Stars", 3);
+		Play.Type("scene MainSceneMatch3", "wait 0.2", "click Play", "wait 0.1");
+		foreach (string ingredient in ingredients) OrdersMatch3.instanceSon.CheckIfMatchIsMissingIngredient(ingredient);
+		Play.Type("wait 0.1");
+		Assert.True(GameManager.instance.GetCurrentStarsGained() > 0);
+		Assert.False(PlayerPrefs.HasKey("TrophyAchievedTrophyStars30"));
 	}
 
 	[Fact]

@@ -296,6 +296,7 @@ namespace UnityEngine
 		public static void Frame()
 		{
 			FinishWork();
+			Time.unscaledDeltaTime = FrameStep;
 			Time.deltaTime = FrameStep * Time.timeScale;
 			Time.time += Time.deltaTime;
 
@@ -340,6 +341,7 @@ namespace UnityEngine
 	{
 		public static float time;
 		public static float deltaTime;
+		public static float unscaledDeltaTime;
 		public static float timeScale = 1f;
 	}
 

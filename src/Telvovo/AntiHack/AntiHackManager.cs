@@ -55,14 +55,14 @@ namespace Telvovo.AntiHack {
 						public float maxDiference=10f;
 						public System.DateTime internalTime;
 
-						public void update ()
+						public void Update ()
 						{
 								
-								if (Mathf.Abs (System.DateTime.Now.Subtract (internalTime).Seconds) > maxDiference) {
+								if (Mathf.Abs ((float)System.DateTime.Now.Subtract (internalTime).TotalSeconds) > maxDiference) {
 										SetFlag (Flags.TIMEHACK);
 								}
 
-								internalTime = internalTime.AddSeconds (Time.deltaTime);
+								internalTime = internalTime.AddSeconds (Time.unscaledDeltaTime);
 								
 						}	
 
