@@ -152,11 +152,12 @@ public class SpriteButton : MonoBehaviour
 				break;
 		case 1:
 			// The value is kept as text and sent as the type its receiver takes.
-			object value = onClick.sendParams[0].value;
-			if (onClick.sendParams[0].type == ButtonEvent.ButtonEventParam.Type.INT) {
-				value = int.Parse(onClick.sendParams[0].value);
-			} else if (onClick.sendParams[0].type == ButtonEvent.ButtonEventParam.Type.FLOAT) {
-				value = float.Parse(onClick.sendParams[0].value, System.Globalization.CultureInfo.InvariantCulture);
+			ButtonEvent.ButtonEventParam param = onClick.sendParams[0];
+			object value = param.value;
+			if (param.type == ButtonEvent.ButtonEventParam.Type.INT) {
+				value = int.Parse(param.value);
+			} else if (param.type == ButtonEvent.ButtonEventParam.Type.FLOAT) {
+				value = float.Parse(param.value, System.Globalization.CultureInfo.InvariantCulture);
 			}
 			onClick.target.SendMessage(onClick.message, value);
 			break;
