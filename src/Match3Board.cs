@@ -643,13 +643,13 @@ public class Match3Board : Board
 	/// downward. It returns them only when there are 3 or more. Blazable runs also pull in adjacent
 	/// phosphorus.
 	/// </summary>
-	private List<GameObject> CheckForVerticalMatches (int row, int col, GameObject[,] thiBoard)
+	private List<GameObject> CheckForVerticalMatches (int row, int col, GameObject[,] thisBoard)
 	{
 		List<GameObject> matches = new List<GameObject>();
 		List<int[,]> accessCoord = new List<int[,]>();
 		int vertLenght = -1;
 		int vertStart = -1;
-		string match = thiBoard[row, col].GetComponent<tk2dSprite>().GetCurrentSpriteDef().name;
+		string match = thisBoard[row, col].GetComponent<tk2dSprite>().GetCurrentSpriteDef().name;
 		
 		// Vertical match test starts
 		if(rows + 1 - row >= 3)
@@ -659,15 +659,15 @@ public class Match3Board : Board
 			
 			while (cont && row + v < rows + 1)
 			{
-				if(thiBoard[row + v, col]
-				   && thiBoard[row + v, col].GetComponent<tk2dSprite>().GetCurrentSpriteDef().name == match
-				   && thiBoard[row + v, col].GetComponent<Block>().matched == false
-				   && thiBoard[row + v, col].GetComponent<BlockMatch3>().falling == false
-				   && thiBoard[row + v, col].GetComponent<BlockMatch3>().unmatchableBlock == false)
+				if(thisBoard[row + v, col]
+				   && thisBoard[row + v, col].GetComponent<tk2dSprite>().GetCurrentSpriteDef().name == match
+				   && thisBoard[row + v, col].GetComponent<Block>().matched == false
+				   && thisBoard[row + v, col].GetComponent<BlockMatch3>().falling == false
+				   && thisBoard[row + v, col].GetComponent<BlockMatch3>().unmatchableBlock == false)
 				{
 					vertStart = vertStart < 0 ? row + v : vertStart;
 					vertLenght = row + v;
-					matches.Add(thiBoard[row + v, col]);						
+					matches.Add(thisBoard[row + v, col]);						
 					int[,] newValue =  new int[1,2];
 					newValue[0,0] = row + v;
 					newValue[0,1] = col;						
@@ -689,7 +689,7 @@ public class Match3Board : Board
 		{
 			// Phosphorus next to a blazable run joins the match, and every block in it is flagged
 			// with hasPhosphorus.
-			List<GameObject> result = CheckAroundPhosphorous(accessCoord, thiBoard);
+			List<GameObject> result = CheckAroundPhosphorous(accessCoord, thisBoard);
 			matches.AddRange(result.ToArray());
 			
 			bool hasPhosphorus = result.Count > 0;
@@ -708,14 +708,14 @@ public class Match3Board : Board
 		return matches;
 	}
 	
-	private List<GameObject> CheckForHorizontalMatches (int row, int col, GameObject[,] thiBoard)
+	private List<GameObject> CheckForHorizontalMatches (int row, int col, GameObject[,] thisBoard)
 	{
 		List<GameObject> matches = new List<GameObject>();
 		List<int[,]> accessCoord = new List<int[,]>();
 		int horizLenght = -1;
 		int horizStart = -1;
 		
-		string match = thiBoard[row, col].GetComponent<tk2dSprite>().GetCurrentSpriteDef().name;
+		string match = thisBoard[row, col].GetComponent<tk2dSprite>().GetCurrentSpriteDef().name;
 		// Horizontal match test starts
 		
 		if(cols - col >= 3)
@@ -725,15 +725,15 @@ public class Match3Board : Board
 			
 			while (cont && col + h < cols)
 			{
-				if (thiBoard[row, col + h]
-				    && thiBoard[row, col + h].GetComponent<tk2dSprite>().GetCurrentSpriteDef().name == match
-				    && thiBoard[row, col + h].GetComponent<Block>().matched == false
-				    && thiBoard[row, col + h].GetComponent<BlockMatch3>().falling == false
-				    && thiBoard[row, col + h].GetComponent<BlockMatch3>().unmatchableBlock == false)
+				if (thisBoard[row, col + h]
+				    && thisBoard[row, col + h].GetComponent<tk2dSprite>().GetCurrentSpriteDef().name == match
+				    && thisBoard[row, col + h].GetComponent<Block>().matched == false
+				    && thisBoard[row, col + h].GetComponent<BlockMatch3>().falling == false
+				    && thisBoard[row, col + h].GetComponent<BlockMatch3>().unmatchableBlock == false)
 				{
 					horizStart = horizStart < 0 ? col + h : horizStart;
 					horizLenght = col + h;
-					// This adds from the member board, not thiBoard, unlike the vertical check.
+					// This adds from the member board, not thisBoard, unlike the vertical check.
 					// The two differ only when a copied array is passed in.
 					matches.Add(board[row, col + h]);
 					
@@ -754,7 +754,7 @@ public class Match3Board : Board
 
 		if(matches.Count >= 3 && CheckBlazable(match))
 		{
-			List<GameObject> result = CheckAroundPhosphorous(accessCoord, thiBoard);
+			List<GameObject> result = CheckAroundPhosphorous(accessCoord, thisBoard);
 			matches.AddRange(result.ToArray());
 			
 			bool hasPhosphorus = result.Count > 0;
@@ -785,14 +785,13 @@ public class Match3Board : Board
 				continue;
 			}
 			int rowBelow = 0;
-			int otherRowBelow = 0;
+			int rowAbove = 0;
 			int colLeft = 0;
 			int colRight = 0;
 			
 			rowBelow = coords[0, 0] + 1;
-			// Despite the name, this is the row above the cell. Index -1 fails the bounds test
-			// below, and the catch logs it.
-			otherRowBelow = coords[0, 0] - 1;
+			// Index -1 fails the bounds test below, and the catch logs it.
+			rowAbove = coords[0, 0] - 1;
 			colLeft = coords[0, 1] - 1;
 			colRight = coords[0, 1] + 1;
 			
@@ -805,12 +804,12 @@ public class Match3Board : Board
 				{
 					matches.Add(thisBoard[rowBelow, coords[0, 1]]);
 				}
-				if(thisBoard.GetLength(0) > otherRowBelow && thisBoard.GetLength(1) > coords[0, 1] &&
-				   thisBoard[otherRowBelow, coords[0, 1]] != null && thisBoard[otherRowBelow, coords[0, 1]].GetComponent<tk2dSprite>() != null &&
-				   thisBoard[otherRowBelow, coords[0, 1]].GetComponent<tk2dSprite>().GetCurrentSpriteDef() != null &&
-				   thisBoard[otherRowBelow, coords[0, 1]].GetComponent<tk2dSprite>().GetCurrentSpriteDef().name == phosphorusAssetName)
+				if(thisBoard.GetLength(0) > rowAbove && thisBoard.GetLength(1) > coords[0, 1] &&
+				   thisBoard[rowAbove, coords[0, 1]] != null && thisBoard[rowAbove, coords[0, 1]].GetComponent<tk2dSprite>() != null &&
+				   thisBoard[rowAbove, coords[0, 1]].GetComponent<tk2dSprite>().GetCurrentSpriteDef() != null &&
+				   thisBoard[rowAbove, coords[0, 1]].GetComponent<tk2dSprite>().GetCurrentSpriteDef().name == phosphorusAssetName)
 				{
-					matches.Add(thisBoard[otherRowBelow, coords[0, 1]]);
+					matches.Add(thisBoard[rowAbove, coords[0, 1]]);
 				}
 				if(thisBoard.GetLength(0) > coords[0, 0] && thisBoard.GetLength(1) > colRight &&
 				   thisBoard[coords[0, 0], colRight] != null && thisBoard[coords[0, 0], colRight].GetComponent<tk2dSprite>() != null &&
@@ -841,11 +840,11 @@ public class Match3Board : Board
 	/// reports the size to the orders and marks the blocks. It returns true only when a match was
 	/// found.
 	/// </summary>
-	private bool MatchCheck(int row, int col, GameObject[,] thiBoard)
+	private bool MatchCheck(int row, int col, GameObject[,] thisBoard)
 	{
 		if (Orders.instance.currentDish.enabled) {
-			List<GameObject> verticalMatches = CheckForVerticalMatches(row, col, thiBoard);
-			List<GameObject> horizontalMatches = CheckForHorizontalMatches(row, col, thiBoard);
+			List<GameObject> verticalMatches = CheckForVerticalMatches(row, col, thisBoard);
+			List<GameObject> horizontalMatches = CheckForHorizontalMatches(row, col, thisBoard);
 
 			// L
 			if(verticalMatches.Count < 3 || horizontalMatches.Count < 3)
@@ -853,14 +852,14 @@ public class Match3Board : Board
 				if(verticalMatches.Count >= 3)
 				{
 					foreach (GameObject vertMatch in verticalMatches) {
-						int lowRow = 0;
-						// lowRow actually holds a column. It scans up to two columns to the left
-						// of each vertical member, looking for a horizontal run that crosses it.
+						int lowCol = 0;
+						// Scans up to two columns to the left of each vertical member, looking for
+						// a horizontal run that crosses it.
 						if(vertMatch.GetComponent<BlockMatch3>().col - 2 >= 0)
 						{
-							lowRow = vertMatch.GetComponent<BlockMatch3>().col - 2;
+							lowCol = vertMatch.GetComponent<BlockMatch3>().col - 2;
 						}
-						for(int v = lowRow; v <= vertMatch.GetComponent<BlockMatch3>().col; v ++)
+						for(int v = lowCol; v <= vertMatch.GetComponent<BlockMatch3>().col; v ++)
 						{
 							if(board[vertMatch.GetComponent<BlockMatch3>().row, v])
 							{
@@ -882,12 +881,12 @@ public class Match3Board : Board
 					foreach (GameObject horiMatch in horizontalMatches) {
 						// This search starts at row 1, so runs are never looked for in the spawn
 						// row.
-						int lowCol = 1;
+						int lowRow = 1;
 						if(horiMatch.GetComponent<BlockMatch3>().row - 2 >= 1)
 						{
-							lowCol = horiMatch.GetComponent<BlockMatch3>().row - 2;
+							lowRow = horiMatch.GetComponent<BlockMatch3>().row - 2;
 						}
-						for(int h = lowCol; h <= horiMatch.GetComponent<BlockMatch3>().row; h ++)
+						for(int h = lowRow; h <= horiMatch.GetComponent<BlockMatch3>().row; h ++)
 						{
 							if(board[h, horiMatch.GetComponent<BlockMatch3>().col])
 							{
@@ -1054,7 +1053,7 @@ public class Match3Board : Board
 	void Update()
 	{
 		// If state playing
-		if ((int)GameManager.instance.state == (int)GameManager.State.RUNNING) 
+		if (GameManager.instance.state == GameManager.State.RUNNING) 
 		{
 			CheckForNewBlocks();
 			CheckBoardForMatches(board);
@@ -1221,7 +1220,7 @@ public class Match3Board : Board
 	/// Match check that reads only run lengths and uses Block.spriteName instead of the tk2d sprite
 	/// name. It skips the phosphorus and L-shape handling.
 	/// </summary>
-	private bool MatchCheckWithoutChanging(int row, int col, GameObject[,] thiBoard)
+	private bool MatchCheckWithoutChanging(int row, int col, GameObject[,] thisBoard)
 	{
 		int vertLenght = 0;
 		int horizLenght = 0;
@@ -1232,16 +1231,16 @@ public class Match3Board : Board
 			int v = 0;
 			bool cont = true;
 			
-			string match = thiBoard[row, col].GetComponent<Block>().spriteName;
+			string match = thisBoard[row, col].GetComponent<Block>().spriteName;
 			if(match != phosphorusAssetName)
 			{
 				while (cont && row + v < rows + 1)
 				{
 
-					if(thiBoard[row + v, col] && thiBoard[row + v, col].GetComponent<Block>().spriteName == match
-					   && thiBoard[row + v, col].GetComponent<Block>().matched == false
-					   && thiBoard[row + v, col].GetComponent<BlockMatch3>().falling == false
-					   && thiBoard[row + v, col].GetComponent<BlockMatch3>().unmatchableBlock == false)
+					if(thisBoard[row + v, col] && thisBoard[row + v, col].GetComponent<Block>().spriteName == match
+					   && thisBoard[row + v, col].GetComponent<Block>().matched == false
+					   && thisBoard[row + v, col].GetComponent<BlockMatch3>().falling == false
+					   && thisBoard[row + v, col].GetComponent<BlockMatch3>().unmatchableBlock == false)
 					{
 						vertLenght ++;
 						v ++;
@@ -1259,15 +1258,15 @@ public class Match3Board : Board
 			int h = 0;
 			bool cont = true;
 			
-			string match = thiBoard[row, col].GetComponent<Block>().spriteName;
+			string match = thisBoard[row, col].GetComponent<Block>().spriteName;
 			if(match != phosphorusAssetName)
 			{
 				while (cont && col + h < cols)
 				{
-					if (thiBoard[row, col + h] && thiBoard[row, col + h].GetComponent<Block>().spriteName == match
-					    && thiBoard[row, col + h].GetComponent<Block>().matched == false
-					    && thiBoard[row, col + h].GetComponent<BlockMatch3>().falling == false
-					    && thiBoard[row, col + h].GetComponent<BlockMatch3>().unmatchableBlock == false)
+					if (thisBoard[row, col + h] && thisBoard[row, col + h].GetComponent<Block>().spriteName == match
+					    && thisBoard[row, col + h].GetComponent<Block>().matched == false
+					    && thisBoard[row, col + h].GetComponent<BlockMatch3>().falling == false
+					    && thisBoard[row, col + h].GetComponent<BlockMatch3>().unmatchableBlock == false)
 					{
 						horizLenght ++;
 						h ++;
