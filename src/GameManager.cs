@@ -301,28 +301,28 @@ public void CreateWinRoutine()
   public void CreateWinnerScreen()
   {
   
-    GameObject tempInstantiate = null;
+    GameObject endScreen = null;
     if(GetCurrentStarsGained() > 0){
-        tempInstantiate =  Instantiate( winnerScreenPrefab ) as GameObject;
+        endScreen =  Instantiate( winnerScreenPrefab ) as GameObject;
         
-        tempInstantiate.transform.FindChild("PlateNumber").GetComponent<tk2dTextMesh>().text = "" + Orders.instance.totalDishesCompleted;
-        tempInstantiate.transform.FindChild("PlateNumber").GetComponent<tk2dTextMesh>().Commit();
+        endScreen.transform.FindChild("PlateNumber").GetComponent<tk2dTextMesh>().text = "" + Orders.instance.totalDishesCompleted;
+        endScreen.transform.FindChild("PlateNumber").GetComponent<tk2dTextMesh>().Commit();
         
-        tempInstantiate.GetComponent<WinnerScreenRate>().score = Orders.instance.score;
+        endScreen.GetComponent<WinnerScreenRate>().score = Orders.instance.score;
     }else{
-        tempInstantiate =  Instantiate( gameOverPrefab ) as GameObject;
+        endScreen =  Instantiate( gameOverPrefab ) as GameObject;
     }
     
-    tempInstantiate.GetComponent<WinnerScreenRate>().curRate = currentSessionStars;
-    tempInstantiate.GetComponent<WinnerScreenRate>().LoadAnimation(Orders.instance.stageDish.spriteName);
+    endScreen.GetComponent<WinnerScreenRate>().curRate = currentSessionStars;
+    endScreen.GetComponent<WinnerScreenRate>().LoadAnimation(Orders.instance.stageDish.spriteName);
     
-    tempInstantiate.transform.FindChild("RecipeName").GetComponent<tk2dTextMesh>().text = Orders.instance.stageDish.name.Replace("\n", " ");
-    tempInstantiate.transform.FindChild("RecipeName").GetComponent<tk2dTextMesh>().Commit();
+    endScreen.transform.FindChild("RecipeName").GetComponent<tk2dTextMesh>().text = Orders.instance.stageDish.name.Replace("\n", " ");
+    endScreen.transform.FindChild("RecipeName").GetComponent<tk2dTextMesh>().Commit();
     // Next stage is dimmed and disabled when this run earned no stars and this stage has no saved
     // stars yet, so the next stage is still locked.
     if (GetCurrentStarsGained() == 0 && PlayerPrefs.GetInt("Stage" + LevelManager.StageNumber + "Stars" ) == 0) {
-        tempInstantiate.transform.FindChild("NextStage").GetComponent<tk2dSprite>().color = new Color(1,1,1,0.5f);
-        tempInstantiate.transform.FindChild( "NextStage" ).GetComponent<tk2dButton>().enabled = false;
+        endScreen.transform.FindChild("NextStage").GetComponent<tk2dSprite>().color = new Color(1,1,1,0.5f);
+        endScreen.transform.FindChild( "NextStage" ).GetComponent<tk2dButton>().enabled = false;
     }
 
     
@@ -331,8 +331,8 @@ public void CreateWinRoutine()
     // its space.
     if(LevelManager.StageNumber == LevelManager.instance.totalStages)
     {
-      tempInstantiate.transform.FindChild("NextStage").gameObject.SetActive(false);
-      tempInstantiate.transform.FindChild("Buttons").Translate(11, 0f, 0f);
+      endScreen.transform.FindChild("NextStage").gameObject.SetActive(false);
+      endScreen.transform.FindChild("Buttons").Translate(11, 0f, 0f);
     }
     
     state = GameManager.State.ENDED;

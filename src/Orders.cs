@@ -564,18 +564,18 @@ public class Orders : MonoBehaviour {
             scoreText.text = string.Empty + score;
             scoreText.Commit();
 
-            bool flag = false;
+            bool flagTimer = false;
             // Any timer showing yellow keeps the warning loop playing; it stops once none are
             // yellow.
             foreach (GameObject item in CookingQueue) {
                 if (item.GetComponent<CookingItem>().timerColor == Color.yellow) {
-                    flag = true;
+                    flagTimer = true;
                     break;
                 }
             }
-            if (flag && !GetComponent<AudioSource>().isPlaying) {
+            if (flagTimer && !GetComponent<AudioSource>().isPlaying) {
                 this.GetComponent<AudioSource>().Play();
-            } else if (!flag) {
+            } else if (!flagTimer) {
                 this.GetComponent<AudioSource>().Stop();
 
             }

@@ -34,9 +34,9 @@ public class RecipesScenesManager : MonoBehaviour
 
         // Each scene start instantiates its own DishManager from Resources rather than using
         // LevelManager's.
-        GameObject stageManger = Instantiate(Resources.Load("DishManager")) as GameObject;
+        GameObject dishManagerOb = Instantiate(Resources.Load("DishManager")) as GameObject;
 
-        this.dishManager = stageManger.GetComponent<DishManager>();
+        this.dishManager = dishManagerOb.GetComponent<DishManager>();
 
         this.ShowRecipe(currentIndex);
 

@@ -57,25 +57,25 @@ public class SoundManager : MonoBehaviour
             if (sound.name == audioClip)
             {
                 print(audioClip);
-                var instance = Instantiate(sourcePrefab) as GameObject;
-                instance.GetComponent<AudioSource>().clip = sound;
-                instance.GetComponent<AudioSource>().Play();
-                instance.GetComponent<AudioSource>().volume = volume;
+                var sourceObject = Instantiate(sourcePrefab) as GameObject;
+                sourceObject.GetComponent<AudioSource>().clip = sound;
+                sourceObject.GetComponent<AudioSource>().Play();
+                sourceObject.GetComponent<AudioSource>().volume = volume;
 
                 if (maxParallel > 0)
                 {
                     if (accessParallelSounds.ContainsKey(audioClip))
                     {
-                        accessParallelSounds[audioClip].Add(instance.GetComponent<AudioSource>());
+                        accessParallelSounds[audioClip].Add(sourceObject.GetComponent<AudioSource>());
                     }
                     else
                     {
-                        accessParallelSounds.Add(audioClip, new List<AudioSource>() { instance.GetComponent<AudioSource>() });
+                        accessParallelSounds.Add(audioClip, new List<AudioSource>() { sourceObject.GetComponent<AudioSource>() });
                     }
                 }
 
                 // The object lives exactly one clip length, which frees its slot in the cap.
-                Destroy(instance, instance.GetComponent<AudioSource>().clip.length);
+                Destroy(sourceObject, sourceObject.GetComponent<AudioSource>().clip.length);
 
                 break;
             }
