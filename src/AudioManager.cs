@@ -28,7 +28,7 @@ public class AudioManager
 	}
 	public static void ToggleSound (int volume)
 	{
-		AudioListener.volume = (float)volume;
+		AudioListener.volume = volume;
 		Debug.Log (AudioListener.volume);
 	}
 }

@@ -70,7 +70,7 @@ public class NamePopup : MonoBehaviour
             // doubles it.
             float widthPropX = (float)Screen.width / 768;
             float widthPropY = 1024 / (float)Screen.height;
-            style.fontSize = (int)Mathf.CeilToInt(widthPropX * originalFontSize);
+            style.fontSize = Mathf.CeilToInt(widthPropX * originalFontSize);
 
             screenPosition = Camera.main.WorldToScreenPoint(GUIPosition.position);
             GUI.SetNextControlName("MyTextField");

@@ -135,7 +135,7 @@ namespace Telvovo.AntiHack {
 				public float value {
 						get {
 								if (converted != null) {
-										if (((float)current * AntiHackManager.multiplier).ToString () != converted) {
+										if ((current * AntiHackManager.multiplier).ToString () != converted) {
 												AntiHackManager.SetFlag (AntiHackManager.Flags.CHEATENGINE);
 										}
 								}
@@ -143,7 +143,7 @@ namespace Telvovo.AntiHack {
 						}		
 						set {
 								current = value;
-								converted = ((float)current * AntiHackManager.multiplier).ToString ();
+								converted = (current * AntiHackManager.multiplier).ToString ();
 						}
 				}
 		
